@@ -1,0 +1,5 @@
+/// <summary>
+/// HealthCounter with no extra behaviour.
+/// </summary>
+public class EnemyHealthCounter : HealthCounter {
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class KeyboardInputController : MonoBehaviour {
+
+	/// <summary>
+	/// An empty constructor.
+	/// </summary>
+	public KeyboardInputController() {
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The behaviour is the same as AimedUnitBulletController.
+/// </summary>
+public class MultiplayerUnitBulletController : AimedUnitBulletController
+{
+}

@@ -1,0 +1,19 @@
+using AppsFlyerSDK;
+using Photon.Pun;
+using ExitGames.Client.Photon;
+using Facebook.Unity;
+using PlayFab;
+using PlayFab.ClientModels;
+using Photon.Realtime;
+using UnityEngine;
+using System.Diagnostics.CodeAnalysis;
+using TinyLocalization;
+using UnityEngine.Networking;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Lobby connection handler for casual quickplay skirmish; it adds nothing to its base class.
+/// </summary>
+public class SkirmishCasualQuickplayLobbyConnectionHandler : mLobbyConnectionHandler {
+    
+}
