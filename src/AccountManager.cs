@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
-using UnityEngine.Networking;
 using UnityEngine.UI;
 
 

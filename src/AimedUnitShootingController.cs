@@ -50,7 +50,7 @@ public class AimedUnitShootingController : MultiplayerUnitShootingManager, Aimab
         this.currentAim = value;
         animator.SetFloat("aimingAngle", value);
 
-        recorder.recordFloatAnimation(UnitIdleStateMessage.AIM, value);
+        recorder.recordFloatAnimation(UnitFloatAnimationRecord.AIMING, value);
     }
 
     private void checkRotator(bool right)
@@ -74,7 +74,7 @@ public class AimedUnitShootingController : MultiplayerUnitShootingManager, Aimab
                 currentAim = networkedPeerAim;
             }
             animator.SetFloat("aimingAngle", currentAim);
-            recorder.recordFloatAnimation(UnitIdleStateMessage.AIM, currentAim);
+            recorder.recordFloatAnimation(UnitFloatAnimationRecord.AIMING, currentAim);
         }
     }
 

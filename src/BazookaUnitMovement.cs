@@ -1,4 +1,3 @@
-using mNetwork;
 using UnityEngine;
 
 //Movement controller for Bazooka

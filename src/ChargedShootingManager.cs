@@ -1,4 +1,3 @@
-using mNetwork;
 using UnityEngine;
 
 //Base manager for units with charged (laser) shooting

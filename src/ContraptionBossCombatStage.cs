@@ -73,7 +73,7 @@ public class ContraptionBossCombatStage : BossStage
     private IEnumerator shootingRoutine() {
         if( ContraptionBossController.instance.getCurrentTarget() != null ){
             // With no active target the facing is left as it is.
-            rotator.setFacingRight( ContraptionBossController.instance.getCurrentTarget().transform.position.x > transform.position.x, 1f );
+            rotator.setFacingRight( ContraptionBossController.instance.getCurrentTarget().transform.position.x > transform.position.x, 1 );
         }
         ContraptionBossController.instance.setGunEnabled();
         animator.SetBool( "running", false );
@@ -85,7 +85,7 @@ public class ContraptionBossCombatStage : BossStage
     }
 
     private IEnumerator rightShootingRoutine() {
-        rotator.setFacingRight( false, 1f );
+        rotator.setFacingRight( false, 1 );
         ContraptionBossController.instance.setGunEnabled();
         animator.SetBool( "running", false );
         body.velocity = new Vector2( 0, 0 );
@@ -99,7 +99,7 @@ public class ContraptionBossCombatStage : BossStage
     /// the bob; it is set back to Dynamic when the loop ends.
     /// </summary>
     private IEnumerator leftShootingRoutine() {
-        rotator.setFacingRight( true, 1f );
+        rotator.setFacingRight( true, 1 );
         ContraptionBossController.instance.setGunEnabled();
         animator.SetBool( "running", false );
         body.velocity = new Vector2( 0, 0 );
@@ -140,7 +140,7 @@ public class ContraptionBossCombatStage : BossStage
         yield return new WaitForSeconds( 0.5f );
         bool flyingRight = transform.position.x < position;
         animator.SetBool( "flying", true );
-        rotator.setFacingRight( flyingRight, 1f );
+        rotator.setFacingRight( flyingRight, 1 );
 
         while( transform.position.y < flightHeight ){
             body.velocity = new Vector2( flyingRight ? flightSpeed/3f : -flightSpeed/3f, ascendSpeed );
@@ -179,6 +179,6 @@ public class ContraptionBossCombatStage : BossStage
 
         yield return new WaitForSeconds( 1.1f );
         // Turns back towards the arena it came from after landing.
-        rotator.setFacingRight( !flyingRight, 1f );
+        rotator.setFacingRight( !flyingRight, 1 );
     }
 }

@@ -61,7 +61,7 @@ public class ContraptionBossSweepStage : BossStage
         yield return new WaitForSeconds( 0.5f );
         bool flyingRight = transform.position.x < position;
         animator.SetBool( "sweeping", true );
-        rotator.setFacingRight( flyingRight, 1f );
+        rotator.setFacingRight( flyingRight, 1 );
 
         // Climbs straight up with no horizontal speed, so the level flight starts its speed-up
         // from zero.
@@ -91,6 +91,6 @@ public class ContraptionBossSweepStage : BossStage
             yield return null;
         }
         body.velocity = new Vector2( 0, velocityY );
-        rotator.setFacingRight( !flyingRight, 1f );
+        rotator.setFacingRight( !flyingRight, 1 );
     }
 }

@@ -40,7 +40,7 @@ public class ContraptionBossWalkStage : BossStage
 
     private void startMovement(){
         runningRight = transform.position.x < destinations[ currentDestination ];
-        rotator.setFacingRight( runningRight, 1f );
+        rotator.setFacingRight( runningRight, 1 );
         if( runningRight ){
             body.velocity = new Vector2( speed, body.velocity.y );
         }

@@ -35,7 +35,7 @@ public class DalvorixBossStageThreeController : DalvorixBossStage {
 
     private IEnumerator stageRoutine() {
         yield return runToPosition( leverPosition );
-        rotator.setFacingRight( false, 1f );
+        rotator.setFacingRight( false, 1 );
         GetComponent<Animator>().SetTrigger("lever");
         // The 0.35 second delay matches the lever flipping to the pull animation.
         yield return new WaitForSeconds(0.35f);
@@ -51,7 +51,7 @@ public class DalvorixBossStageThreeController : DalvorixBossStage {
         yield return null;
         animator.SetBool( "running", true );
         bool runningRight = transform.position.x < position;
-        rotator.setFacingRight( runningRight, 1f );
+        rotator.setFacingRight( runningRight, 1 );
         // Loops until the boss is past position on the far side of where it started.
         while(
             runningRight != transform.position.x > position

@@ -97,7 +97,7 @@ public class DalvorixBossStageTwoController : DalvorixBossStage, NewShootTargetL
         yield return null;
         animator.SetBool( "running", true );
         bool runningRight = transform.position.x < position;
-        rotator.setFacingRight( runningRight, 1f );
+        rotator.setFacingRight( runningRight, 1 );
         while(
             runningRight != transform.position.x > position
         ){
@@ -182,7 +182,7 @@ public class DalvorixBossStageTwoController : DalvorixBossStage, NewShootTargetL
         bool flipping = false;
         if( ( currentTarget.transform.position.x > transform.position.x ) != rotator.isFacingRight() ){
             if( currentAimAngle < 0.05f ){
-                rotator.setFacingRight( !rotator.isFacingRight(), 1f );
+                rotator.setFacingRight( !rotator.isFacingRight(), 1 );
             }
             else {
                 flipping = true;

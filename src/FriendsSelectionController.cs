@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using TinyLocalization;
 using UnityEngine;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 /// <summary>

@@ -141,7 +141,7 @@ public class HelicopterShootingController : MultiplayerUnitShootingManager, Runn
 
     protected override void receiveNetworkMessage(mNetworkBehaviourMessage message) {
         switch (message.getCategory()) {
-            case (byte)'r':
+            case 'r':
                 targetRotation = message.getNextFloat();
                 break;
             default:

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using Facebook.Unity;
-using Stores;
 
 public class MainMenuNavigator : SceneNavigator {
 

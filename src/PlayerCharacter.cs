@@ -18,7 +18,7 @@ public class PlayerCharacter : Character {
 
     public override void onDie(bool showAnimation = true) {
         base.onDie(showAnimation);
-        recorder.recordBoolAnimation((int)RecordedTypes.AnimatorBool.dead, true);
+        recorder.recordBoolAnimation(UnitBoolAnimationRecord.DEAD, true);
         // The dead flag is recorded before the recording is closed.
         recorder.endOfRecord();
         if(showAnimation) {

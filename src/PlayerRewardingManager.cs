@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
-using mirovan.mirovan;
 
 public class PlayerRewardingManager : Singleton<PlayerRewardingManager> {
     private const string REWARD_ID = "PLAYER_REWARD";

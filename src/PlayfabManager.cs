@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using PlayFab;
 using PlayFab.ClientModels;
-using mirovan.mirovan;
 using System;
 
 public class PlayfabManager : Singleton<PlayfabManager> {

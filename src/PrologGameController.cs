@@ -4,6 +4,8 @@ using UnityEngine.EventSystems;
 
 public class PrologGameController : MainGameController, Jumpable
 {
+    protected override void ShowPreview() {}
+    public override void OnUnitSelected(int unitID, bool me = true) {}
     // Tips
     [SerializeField]
     private CardTipController[] storyTipCards;

@@ -138,7 +138,7 @@ public class ReaperGunController : mNetworkBehaviour, ISetEnemy, Dieable {
 
     protected override void receiveNetworkMessage(mNetworkBehaviourMessage message) {
         switch (message.getCategory()) {
-            case (byte)'C':
+            case 'C':
                 refreshReceived(message.getNextFloat(), message.getNextBoolean());
                 break;
         }

@@ -1,7 +1,5 @@
 using System.Collections;
-using Photon.Pun;
 using PlayFab;
-using PlayFab.MultiplayerModels;
 using TinyLocalization;
 using UnityEngine;
 using UnityEngine.UI;

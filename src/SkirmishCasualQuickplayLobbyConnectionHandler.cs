@@ -1,14 +1,10 @@
-using AppsFlyerSDK;
-using Photon.Pun;
 using ExitGames.Client.Photon;
 using Facebook.Unity;
 using PlayFab;
 using PlayFab.ClientModels;
-using Photon.Realtime;
 using UnityEngine;
 using System.Diagnostics.CodeAnalysis;
 using TinyLocalization;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 
 /// <summary>

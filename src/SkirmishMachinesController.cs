@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.AI;
 
 /// <summary>
 /// Keeps the two cloning machines fixed on screen. Right is always the defender and left the

@@ -20,7 +20,7 @@ public class SkirmishUnitUsedQuest : Quest {
     /// </summary>
     void matchEnded(GlobalCallbacksManager.SkirmishMatchResultData obj)
     {
-        if (winNeeded && obj.result != GlobalCallbacksManager.SkirmishMatchResult.Win)
+        if (winNeeded && obj.result != SkirmishMatchResult.VICTORY)
             return;
 
         foreach (int id in obj.clonesUsedAttack)

@@ -1,7 +1,5 @@
 using UnityEngine;
-using static Coffee.UIEffects.UIEffect;
 using UnityEngine.UI;
-using DG.Tweening;
 
 /// <summary>
 /// Marker that replaces itself with an editable slot at the same anchored position and passes on

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PlayFab;
+using PlayFab.ClientModels;
 using TinyLocalization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -54,7 +55,7 @@ public class SocialDialogController : MonoBehaviour, IComparer<GameObject> {
 
     public void linkFb() {
         AccountManager.Instance.linkFacebookAccount(r => {
-            if (r == AccountManager.FacebookLinkResult.LINKED) {
+            if (r == AccountManager.FacebookLinkResult.SUCCES) {
                 // Reruns Start to rebuild the cards and button state after a successful link.
                 Start();
             }

@@ -60,7 +60,7 @@ public class StrikerShootingController : mNetworkBehaviour, ISetEnemy, Speciable
     }
 
     private void sendShootMessage() {
-        sendNetworkBehaviourMessage(getBehaviourMessageBuilder('s'), false);
+        sendNetworkBehaviourMessage(getBehaviourMessageBuilder('s'), false, false);
     }
 
     /// <summary>

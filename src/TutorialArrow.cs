@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using UnityEngine.UI.Extensions;
 
 public class TutorialArrow : MonoBehaviour
 {

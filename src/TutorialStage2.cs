@@ -77,7 +77,7 @@ public class TutorialStage2 : TutorialStage
     private void OnUnitShownInShop(IUnit unit, TutorialElement go)
     {
         // Only common units with ids below Easter_Bunny count as candidates.
-        if(unit.getIUnitId() < (int)UnitType.Easter_Bunny && unit.getUnitRarity() == UnitRarity.COMMON)
+        if(unit.getIUnitId() < (int)UnitType.Easter_Bunny && unit.getUnitRarity() == UnityRarity.COMMON)
         {
             if (Singleton<UserProgressManager>.Instance.canUpgradeUnit(unit, Singleton<CurrencyManager>.Instance.GetCurrentDNA()))
             {
@@ -155,7 +155,7 @@ public class TutorialStage2 : TutorialStage
         int wallet = Singleton<CurrencyManager>.Instance.GetCurrentDNA();
         for (int i = 0; i < current.Count; i++)
         {
-            if (current[i].unit.getUnitRarity() == UnitRarity.COMMON)
+            if (current[i].unit.getUnitRarity() == UnityRarity.COMMON)
             {
                 if (Singleton<UserProgressManager>.Instance.canUpgradeUnit(current[i].unit, wallet))
                 {

@@ -1,7 +1,3 @@
-using Assets.scripts.server;
-using Assets.scripts.server.events;
-using Assets.scripts.server.request.impl;
-using Prime31;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,5 +1,3 @@
-using Assets.scripts.server;
-using Prime31;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

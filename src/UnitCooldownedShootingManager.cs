@@ -1,5 +1,4 @@
 using UnityEngine;
-using mNetwork;
 
 /// <summary>
 /// Shoots once per press, then waits a fixed cooldown; shots are synced by counting them.

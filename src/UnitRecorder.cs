@@ -74,4 +74,6 @@ public class UnitRecorder : mNetworkBehaviour
         addRecord(new UnitPositionRecord(GameTimeController.instance.getCurrentRoundTime(), transform.position.x, transform.position.y));
     }
 
+    public enum unitAnimationVariable { SHOOTING = UnitBoolAnimationRecord.SHOOTING, SHOOTING_ALTERNATIVE = UnitBoolAnimationRecord.SHOOTINGTWO, ON_GROUND = UnitBoolAnimationRecord.ONGROUND, AIMING_ANGLE = UnitFloatAnimationRecord.AIMING, PROPULSION = UnitFloatAnimationRecord.PROPULSION, JUMPING_2 = UnitTriggerAnimationRecord.JUMPING }
+    public enum unitPartID { HELICOPTER_GUN = 0 }
 }

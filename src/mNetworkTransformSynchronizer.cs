@@ -70,7 +70,7 @@ public class mNetworkTransformSynchronizer : mNetworkBehaviour, Dieable {
     private void refreshPosition() {
         mNetworkBehaviourMessageBuilder builder = getBehaviourMessageBuilder('P');
         builder.addFloats(transform.position.x, transform.position.y);
-        sendNetworkBehaviourMessage(builder, false);
+        sendNetworkBehaviourMessage(builder, false, false);
     }
 
     /// <summary>
@@ -80,11 +80,11 @@ public class mNetworkTransformSynchronizer : mNetworkBehaviour, Dieable {
         if (rotator.isFacingRight()) {
             mNetworkBehaviourMessageBuilder builder = getBehaviourMessageBuilder('R');
             builder.addFloats(transform.position.x, transform.position.y);
-            sendNetworkBehaviourMessage(builder, false);
+            sendNetworkBehaviourMessage(builder, false, false);
         } else {
             mNetworkBehaviourMessageBuilder builder = getBehaviourMessageBuilder('L');
             builder.addFloats(transform.position.x, transform.position.y);
-            sendNetworkBehaviourMessage(builder, false);
+            sendNetworkBehaviourMessage(builder, false, false);
         }
     }
 

@@ -1,0 +1,4 @@
+public interface Aimable
+{
+    void setAim(float aim);
+}

@@ -1,0 +1,7 @@
+public enum CapsuleSlotState
+{
+    EMPTY,
+    IDLE,
+    OPENING,
+    OPENED
+}

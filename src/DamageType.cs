@@ -1,0 +1,5 @@
+public enum DamageType
+{
+    Bullet = 0,
+    Healing
+}

@@ -1,0 +1,5 @@
+public interface Dieable
+{
+    void onDie(bool showAnimation = true);
+    void onDieFinal();
+}

@@ -1,0 +1,5 @@
+// Values are engine layer numbers.
+public enum GameLayers
+{
+    EnemyBullet = 12
+}

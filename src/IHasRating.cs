@@ -1,0 +1,4 @@
+public interface IHasRating
+{
+    int getRating();
+}

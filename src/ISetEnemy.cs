@@ -1,0 +1,4 @@
+public interface ISetEnemy
+{
+    void SetAsEnemy();
+}

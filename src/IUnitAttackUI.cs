@@ -1,0 +1,4 @@
+public interface IUnitAttackUI
+{
+    void setEnabled(bool on);
+}

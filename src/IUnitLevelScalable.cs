@@ -1,0 +1,4 @@
+public interface IUnitLevelScalable
+{
+    void setLevel(int level);
+}

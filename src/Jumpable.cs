@@ -1,0 +1,4 @@
+public interface Jumpable
+{
+    void jumpUp(bool on);
+}

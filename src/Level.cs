@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class Level
+{
+    public LevelSettings level;
+    public int starsRequired;
+}

@@ -1,0 +1,6 @@
+public interface MissionController
+{
+    void MissionAwake();
+    void RoundAwake();
+    void RoundStart();
+}

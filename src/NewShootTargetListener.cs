@@ -1,0 +1,4 @@
+public interface NewShootTargetListener
+{
+    void newTarget(ShootableTarget target);
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class QuestStruct
+{
+    public Quest quest;
+    public int skipChance;
+}

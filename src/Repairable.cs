@@ -1,0 +1,5 @@
+public interface Repairable
+{
+    bool canRepair();
+    void repair(float amount);
+}

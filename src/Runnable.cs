@@ -1,0 +1,5 @@
+public interface Runnable
+{
+    void runLeft(bool on);
+    void runRight(bool on);
+}

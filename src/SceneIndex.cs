@@ -1,0 +1,4 @@
+public static class SceneIndex
+{
+    public const int LOBBY = 5;
+}

@@ -1,0 +1,6 @@
+public enum SkirmishMatchResult
+{
+    VICTORY,
+    DEFEAT,
+    DRAW
+}

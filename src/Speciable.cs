@@ -1,0 +1,4 @@
+public interface Speciable
+{
+    void doSpecialAbility();
+}

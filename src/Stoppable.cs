@@ -1,0 +1,4 @@
+public interface Stoppable
+{
+    void stop();
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class UnitDrop
+{
+    public int skipChance;
+    public UnitType[] units;
+}

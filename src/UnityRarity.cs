@@ -1,0 +1,6 @@
+public enum UnityRarity
+{
+    COMMON,
+    RARE,
+    EPIC
+}

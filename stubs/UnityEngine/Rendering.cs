@@ -1,0 +1,263 @@
+// Stand-in for the Unity engine's rendering, camera, screen, input and device surface: data holders.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public Material material;
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Vector2 size;
+        public Color color = Color.white;
+        public Sprite sprite;
+        public bool flipX;
+    }
+
+    public class LineRenderer : Renderer
+    {
+    }
+
+    public class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
+
+        public static Shader Find(string name)
+        {
+            Shader s;
+            if (!found.TryGetValue(name, out s))
+                found[name] = s = new Shader { name = name };
+            return s;
+        }
+    }
+
+    public class Material : Object
+    {
+        public Shader shader;
+        public Color color = Color.white;
+    }
+
+    public class Texture : Object
+    {
+        public int width, height;
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D() { }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        public Rect rect;
+        public Vector2 pivot;
+
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+        }
+    }
+
+    public class Camera : Behaviour
+    {
+        public float orthographicSize = 5f;
+        public float nearClipPlane = 0.3f;
+        public float farClipPlane = 1000f;
+
+        public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
+
+        public Vector3 ScreenToViewportPoint(Vector3 p)
+        {
+            return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
+        }
+
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            float h = orthographicSize, w = h * Screen.width / Screen.height;
+            return new Vector3(c.x + (p.x / Screen.width * 2f - 1f) * w, c.y + (p.y / Screen.height * 2f - 1f) * h, c.z + p.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            Vector3 c = transform.position;
+            float h = orthographicSize, w = h * Screen.width / Screen.height;
+            return new Vector3(((p.x - c.x) / w + 1f) / 2f * Screen.width, ((p.y - c.y) / h + 1f) / 2f * Screen.height, p.z - c.z);
+        }
+
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
+        }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera;
+        public RenderMode renderMode;
+        public string sortingLayerName = "Default";
+        public int sortingLayerID;
+        public int sortingOrder;
+        public int targetDisplay;
+    }
+
+    public class ParticleSystem : Component
+    {
+        public Color startColor = Color.white;
+        public bool isPlaying;
+        bool emissionEnabled = true;
+
+        public EmissionModule emission { get { return new EmissionModule { system = this }; } }
+
+        public void Simulate(float t, bool withChildren, bool restart) { }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+
+        public struct EmissionModule
+        {
+            internal ParticleSystem system;
+
+            public bool enabled { get { return system.emissionEnabled; } set { system.emissionEnabled = value; } }
+        }
+    }
+
+    public class Animation : Behaviour
+    {
+        public bool Play() { return true; }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color;
+
+        public static void DrawWireCube(Vector3 center, Vector3 size) { }
+    }
+
+    public class Display
+    {
+        public static Display[] displays = { new Display() };
+
+        public int systemWidth { get { return Screen.width; } }
+        public int systemHeight { get { return Screen.height; } }
+    }
+
+    public static class Screen
+    {
+        public static int width = 1920;
+        public static int height = 1080;
+        public static bool fullScreen = true;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public static class RectTransformUtility
+    {
+        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+        {
+            Vector3[] c = new Vector3[4];
+            rect.GetWorldCorners(c);
+            Vector3 p = cam == null ? new Vector3(screenPoint.x, screenPoint.y, 0f) : cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
+            return p.x >= c[0].x && p.x <= c[2].x && p.y >= c[0].y && p.y <= c[2].y;
+        }
+    }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public class TextGenerator
+    {
+        internal string text;
+
+        public int characterCountVisible { get { return text == null ? 0 : text.Length; } }
+    }
+
+    public struct UIVertex
+    {
+        public Vector3 position, normal;
+        public Color32 color;
+        public Vector2 uv0, uv1;
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public TouchPhase phase;
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+
+    public static class Input
+    {
+        public static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+        public static readonly List<Touch> touches = new List<Touch>();
+        public static Vector3 mousePosition;
+
+        public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+        public static int touchCount { get { return touches.Count; } }
+        public static Touch GetTouch(int index) { return touches[index]; }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                byte[] seed = System.Text.Encoding.UTF8.GetBytes(Environment.MachineName + "|" + Application.persistentDataPath);
+                return new Guid(System.Security.Cryptography.MD5.HashData(seed)).ToString("N");
+            }
+        }
+
+        public static string deviceModel { get { return "Headless"; } }
+        public static float batteryLevel { get { return -1f; } }
+    }
+
+    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+
+    public class TouchScreenKeyboard
+    {
+        public static TouchScreenKeyboard lastOpened;
+
+        public string text;
+        public bool done, wasCanceled, active;
+
+        public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
+        {
+            return lastOpened = new TouchScreenKeyboard { text = text, active = true };
+        }
+    }
+
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string className, params object[] args) { }
+
+        public void Call(string methodName, params object[] args) { }
+        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public void CallStatic(string methodName, params object[] args) { }
+        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
+        public T GetStatic<T>(string fieldName) { return default(T); }
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
