@@ -116,9 +116,8 @@ public class CapsuleOpeningManager : Singleton<CapsuleOpeningManager>
             OnStateChanged.Invoke();
         }
 
-        // Minutes left, e.g. (5 - 3) * 60 = 120; TimeSpan.Hours is only 0–23, so it breaks past a
-        // day.
-        var timeToCalculateNotification = (capsule.OpeningHours - offset.Hours) * 60;
+        // Minutes left, e.g. (5 - 3) * 60 = 120.
+        var timeToCalculateNotification = (capsule.OpeningHours - (int)offset.TotalHours) * 60;
         Singleton<NotificationsManager>.Instance.scheduleCapsuleNotification(timeToCalculateNotification, capsule.CapsuleName);
     }
 

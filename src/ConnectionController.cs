@@ -125,7 +125,7 @@ public class ConnectionController : MonoBehaviour {
     IEnumerator inviteToCasualSkirmishRoutine(Action<MatchmakingResult> callback, string playerId)
     {
         MatchmakingResult result = MatchmakingResult.WAITING;
-        connectionClient.createCasualSkirmishInviteRoom(playerId, (MatchmakingResult res) => { callback.Invoke(res); }, (string roomName) => {
+        connectionClient.createCasualSkirmishInviteRoom(playerId, (MatchmakingResult res) => { matchFound(res); callback.Invoke(res); }, (string roomName) => {
             Singleton<PlayfabManager>.Instance.invitePlayerToMultiMatch(playerId, PvpModes.SKIRMISH_CASUL_LOBBY, roomName);
         });
 
@@ -155,6 +155,7 @@ public class ConnectionController : MonoBehaviour {
             yield return null;
         }
 
+        matchFound(result);
         callback.Invoke(result);
     }
 
@@ -173,7 +174,18 @@ public class ConnectionController : MonoBehaviour {
             yield return null;
         }
 
+        matchFound(result);
         callback.Invoke(result);
+    }
+
+    /// <summary>
+    /// Once a match is found the co-player is known, and the host starts timing the latency.
+    /// </summary>
+    private void matchFound(MatchmakingResult result)
+    {
+        if (result == MatchmakingResult.SUCCESS && isHost()) {
+            StartCoroutine(latencyCalculator.latencyCalculatingRoutine());
+        }
     }
 
     public int getLatency()
@@ -209,6 +221,7 @@ public class ConnectionController : MonoBehaviour {
         if (connectionHandler != null)
         {
             connectionHandler.onDisconnect(localConnectionLost);
+            latencyCalculator.stop();
         }
 
         connectionClient.leaveRoom();

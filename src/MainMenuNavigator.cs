@@ -104,7 +104,7 @@ public class MainMenuNavigator : SceneNavigator {
 
 	public void GoToShop()
 	{
-		Singleton<SceneTransitionManager>.Instance.goToScene(2,null);
+		Singleton<SceneTransitionManager>.Instance.goToScene(2, MainSceneManager.goToShop);
 	}
 
 	public static void exit(String from){

@@ -75,7 +75,7 @@ protected override void Start()
     }
 
     private void ScrollToLatestMission(){
-        levelCards.scrollToLevel(UserProgressManager.Instance.LatestCompletedMission);
+        levelCards.scrollToLevel(LevelsSettings.getSettings().getLevels()[UserProgressManager.Instance.LatestCompletedMission].level.buildIndex);
     }
 
     public void GoToMenu()

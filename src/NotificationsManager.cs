@@ -32,7 +32,7 @@ public class NotificationsManager : Singleton<NotificationsManager> {
         } else if (nextQuestTime.TotalMinutes > 15) {
             scheduleQuestNotification((int)nextQuestTime.TotalSeconds + 1);
         } else {
-            cancelCapsuleNotification();
+            cancelQuestNotification();
             clearNotifications();
         }
     }

@@ -3,13 +3,11 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length;
     }
 
     public class AudioSource : Behaviour
     {
         public float volume = 1f;
-        public float pitch = 1f;
         public AudioClip clip;
         public bool ignoreListenerVolume, loop, mute, isPlaying;
         public bool playOnAwake = true;
@@ -23,6 +21,5 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 }

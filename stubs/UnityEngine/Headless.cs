@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
+using System.Threading.Tasks;
 using UnityEngine.SceneManagement;
 
 namespace UnityEngine
@@ -26,7 +27,24 @@ namespace UnityEngine
             return condition();
         }
 
+        // The frame runs as a task on a main-thread scheduler, so a continuation the game adds with a
+        // bare ContinueWith runs on the next frame of this thread, not on a pool thread beside the loop.
+        sealed class MainThread : TaskScheduler
+        {
+            protected override void QueueTask(Task task) { Post(() => TryExecuteTask(task)); }
+            protected override bool TryExecuteTaskInline(Task task, bool queued) { return TryExecuteTask(task); }
+            protected override IEnumerable<Task> GetScheduledTasks() { return null; }
+        }
+        static readonly MainThread mainThread = new MainThread();
+
         public static void RunFrame()
+        {
+            var frame = new Task(Frame);
+            frame.RunSynchronously(mainThread);
+            if (frame.Exception != null) throw frame.Exception.InnerException;
+        }
+
+        static void Frame()
         {
             Time.frameCount++;
             Time.udt = FrameStep;

@@ -10,11 +10,10 @@ namespace UnityEngine
         public Vector2 velocity;
         public RigidbodyType2D bodyType;
         public float gravityScale = 1f;
-        public float mass = 1f;
 
         public void AddForce(Vector2 force)
         {
-            velocity = new Vector2(velocity.x + force.x / mass * Time.fixedDeltaTime, velocity.y + force.y / mass * Time.fixedDeltaTime);
+            velocity = new Vector2(velocity.x + force.x * Time.fixedDeltaTime, velocity.y + force.y * Time.fixedDeltaTime);
         }
     }
 
@@ -26,7 +25,6 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = new Vector2(1f, 1f);
     }
 
     public class Effector2D : Behaviour

@@ -17,7 +17,6 @@ namespace UnityEngine
         public Vector2 size;
         public Color color = Color.white;
         public Sprite sprite;
-        public bool flipX;
     }
 
     public class LineRenderer : Renderer
@@ -40,7 +39,6 @@ namespace UnityEngine
     public class Material : Object
     {
         public Shader shader;
-        public Color color = Color.white;
     }
 
     public class Texture : Object
@@ -50,19 +48,16 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        public Texture2D() { }
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture;
         public Rect rect;
-        public Vector2 pivot;
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, pivot = pivot };
+            return new Sprite { texture = texture, rect = rect };
         }
     }
 
@@ -86,13 +81,6 @@ namespace UnityEngine
             return new Vector3(c.x + (p.x / Screen.width * 2f - 1f) * w, c.y + (p.y / Screen.height * 2f - 1f) * h, c.z + p.z);
         }
 
-        public Vector3 WorldToScreenPoint(Vector3 p)
-        {
-            Vector3 c = transform.position;
-            float h = orthographicSize, w = h * Screen.width / Screen.height;
-            return new Vector3(((p.x - c.x) / w + 1f) / 2f * Screen.width, ((p.y - c.y) / h + 1f) / 2f * Screen.height, p.z - c.z);
-        }
-
         public Ray ScreenPointToRay(Vector3 p)
         {
             return new Ray(ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane)), transform.forward);
@@ -114,14 +102,12 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public Color startColor = Color.white;
-        public bool isPlaying;
         bool emissionEnabled = true;
 
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 
         public void Simulate(float t, bool withChildren, bool restart) { }
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
 
         public struct EmissionModule
         {
@@ -196,12 +182,10 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position;
         public TouchPhase phase;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {

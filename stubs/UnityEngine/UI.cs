@@ -21,7 +21,6 @@ namespace UnityEngine.UI
 
     public class MaskableGraphic : Graphic
     {
-        public bool maskable = true;
     }
 
     public class Image : MaskableGraphic
@@ -34,7 +33,6 @@ namespace UnityEngine.UI
     {
         public string text = "";
         public TextAnchor alignment;
-        public int fontSize = 14;
 
         public TextGenerator cachedTextGenerator { get { return new TextGenerator { text = text }; } }
     }
@@ -104,7 +102,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public RectTransform content;
     }
 
     public abstract class LayoutGroup : UIBehaviour
@@ -139,7 +136,6 @@ namespace UnityEngine.UI
     {
         public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
         public Vector2 effectDistance = new Vector2(1f, -1f);
-        public bool useGraphicAlpha = true;
 
         public override void ModifyMesh(VertexHelper vh)
         {
@@ -160,8 +156,7 @@ namespace UnityEngine.UI
                 verts.Add(vt);
                 vt.position = new Vector3(vt.position.x + x, vt.position.y + y, vt.position.z);
                 Color32 c = color;
-                if (useGraphicAlpha)
-                    c.a = (byte)(c.a * verts[i].color.a / 255);
+                c.a = (byte)(c.a * verts[i].color.a / 255);
                 vt.color = c;
                 verts[i] = vt;
             }
