@@ -25,15 +25,7 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        static readonly Dictionary<string, Shader> found = new Dictionary<string, Shader>();
-
-        public static Shader Find(string name)
-        {
-            Shader s;
-            if (!found.TryGetValue(name, out s))
-                found[name] = s = new Shader { name = name };
-            return s;
-        }
+        public static Shader Find(string name) { return null; }
     }
 
     public class Material : Object

@@ -35,7 +35,7 @@ namespace UnityEngine
             try
             {
                 string fileName = path.Split('/').Last();
-                if (j["type"] == null)
+                if ((j["$type"] ?? j["type"]) == null)
                 {
                     var pending = new List<(Component, JObject)>();
                     var g = BuildObject(j, null, pending, fileName);
@@ -44,7 +44,7 @@ namespace UnityEngine
                     foreach (var (c, _) in pending) if (!Cloner.IsEngine(c.GetType())) Cloner.ApplyDefaults(c, 0);
                     return g;
                 }
-                var o = (Object)Activator.CreateInstance(FindType((string)j["type"]), true);
+                var o = (Object)Activator.CreateInstance(FindType((string)(j["$type"] ?? j["type"])), true);
                 o.name = fileName;
                 cache[path] = o;
                 Populate(o, j, null);
@@ -101,7 +101,7 @@ namespace UnityEngine
         {
             foreach (var p in spec.Properties())
             {
-                if (p.Name == "type") continue;
+                if (p.Name == "$type" || (p.Name == "type" && spec["$type"] == null)) continue;
                 for (var t = target.GetType(); t != null; t = t.BaseType)
                 {
                     var f = t.GetField(p.Name, All);
