@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -7,6 +8,15 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
 {
     private IStoreController controller;
     private IExtensionProvider extensions;
+    private readonly Dictionary<string, InAppPurchase> sources = new Dictionary<string, InAppPurchase>();
+
+    // The coin and DNA packs of the shop's InAppPurchase buttons: product id, coins (true) or DNA, amount.
+    private static readonly Dictionary<string, KeyValuePair<bool, int>> packs = new Dictionary<string, KeyValuePair<bool, int>> {
+        { "coins1", new KeyValuePair<bool, int>(true, 500) },
+        { "coins2", new KeyValuePair<bool, int>(true, 1500) },
+        { "dna1", new KeyValuePair<bool, int>(false, 2000) },
+        { "dna2", new KeyValuePair<bool, int>(false, 6000) }
+    };
 
     public void initialise()
     {
@@ -16,6 +26,10 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
         for (int i = 1; i <= 3; i++)
         {
             builder.AddProduct("specialoffer" + i, ProductType.Consumable);
+        }
+        foreach (string id in packs.Keys)
+        {
+            builder.AddProduct(id, ProductType.Consumable);
         }
         UnityPurchasing.Initialize(this, builder);
     }
@@ -30,6 +44,7 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
     {
         if (controller != null)
         {
+            sources[productId] = source;
             controller.InitiatePurchase(productId);
         }
     }
@@ -67,10 +82,31 @@ public class IAPManager : Singleton<IAPManager>, IStoreListener
         {
             Singleton<SpecialOffersManager>.Instance.offerPurchased(int.Parse(id.Substring("specialoffer".Length)));
         }
+        else if (packs.ContainsKey(id))
+        {
+            grantPack(packs[id].Key, packs[id].Value, sources.ContainsKey(id) ? sources[id] : null);
+        }
         Singleton<AnalyticsManager>.Instance.logIAP(e);
         PersistedValue spent = new PersistedValue(PersistedKey.IAP_SPENT, 0);
         spent.setValue(spent.getValue() + (int)Math.Round(e.purchasedProduct.metadata.localizedPrice * 100));
         return PurchaseProcessingResult.Complete;
+    }
+
+    // While its button is still shown the pack flies from it to the top bar, which credits it on landing.
+    private void grantPack(bool coinsOrDna, int amount, InAppPurchase source)
+    {
+        if (source != null && source.isStillActive && TopBarController.Instance != null)
+        {
+            TopBarController.Instance.showCurrencyDrop(coinsOrDna, amount, source.getRect());
+        }
+        else if (coinsOrDna)
+        {
+            Singleton<CurrencyManager>.Instance.AddCoins(amount);
+        }
+        else
+        {
+            Singleton<CurrencyManager>.Instance.AddDNA(amount);
+        }
     }
 
     public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
