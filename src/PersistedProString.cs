@@ -44,7 +44,7 @@ public class PersistedProString
     /// The arithmetic wraps on overflow by default in C#. For example, "A" gives (113 + 65) × 13 =
     /// 2314.
     /// </summary>
-    private static int stringHash(string seed)
+    internal static int stringHash(string seed)
     {
         if (seed == null)
         {

@@ -55,12 +55,6 @@ public class PersistedValue
 
     public static int keyHash(string key)
     {
-        int hash = 113;
-        for (int i = 0; i < key.Length; ++i)
-        {
-            hash += key[i];
-            hash *= 13;
-        }
-        return hash;
+        return PersistedProString.stringHash(key);
     }
 }
