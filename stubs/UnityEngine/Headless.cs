@@ -150,7 +150,9 @@ namespace UnityEngine
 
         public static void Reset()
         {
-            foreach (var g in objects.ToArray()) if (g.tr.parentTr == null) DestroyNow(g);
+            // OnDestroy handlers may create singletons again; those are destroyed in a further pass.
+            for (int pass = 0; pass < 5 && objects.Count > 0; pass++)
+                foreach (var g in objects.ToArray()) if (g.tr.parentTr == null) DestroyNow(g);
             objects.Clear();
             behaviours.Clear();
             pendingDestroy.Clear();

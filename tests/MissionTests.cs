@@ -1,0 +1,298 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class MissionTests : GameTest
+{
+    Text starsLabel, failedReason;
+
+    public MissionTests()
+    {
+        SceneManager.SceneBuilder = null;
+        MissionsSelectNavigator.selectedLevel = 0;
+        MainGameController.instance = null;
+        mNetworkBehaviour.OFFLINE_MODE = true;
+    }
+
+    static T Ui<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
+
+    static GameObject Kept(GameObject go)
+    {
+        Object.DontDestroyOnLoad(go);
+        return go;
+    }
+
+    static void Stars(int buildIndex, int stars) => new PersistedValue(PersistedKey.LEVEL_STARS.setSuffix(buildIndex), 0).setValue(stars);
+
+    static void LoadScene(int index)
+    {
+        SceneManager.LoadScene(index);
+        Frames(1);
+    }
+
+    // What a mission scene (build index 7) holds for the round logic: camera, preview icon, spawn machine,
+    // clone counter, HUD and the game controller with its mission controllers.
+    void MissionScene()
+    {
+        Make<Camera>().gameObject.AddComponent<CameraController>();
+        Make<LevelPreviewController>(("levelPreviewCoordinates", new float[] { 0 }));
+        Make<SpawnMachineController>(("spawnPlace", new GameObject()), ("inventorAnimator", Ui<Animator>())).gameObject.AddComponent<Animator>();
+        starsLabel = Ui<Text>();
+        var counter = starsLabel.gameObject.AddComponent<CloneCountTextController>();
+        foreach (var f in new[] { "star3", "star2", "back3", "back2" }) Set(counter, f, new GameObject(f));
+        failedReason = Ui<Text>();
+        Make<UiManager>(("buyPanel", new GameObject()), ("topPanelGameStatusObjects", new GameObject[0]), ("previewPanel", new GameObject()),
+            ("deathDialog", Make<DeathDialogController>(("timeout", 1f), ("fillImage", Ui<Image>()))), ("defendingTimer", Ui<DefendMissionTimerController>()),
+            ("missionFailedPanel", new GameObject()), ("missionFailedReason", failedReason));
+        var game = new GameObject("Game");
+        game.SetActive(false);
+        game.AddComponent<SingleplayerGameController>();
+        game.AddComponent<SingleplayerCloningManager>();
+        game.AddComponent<GameTimeController>();
+        game.AddComponent<MoneyManager>();
+        game.SetActive(true);
+    }
+
+    static LevelCardController CardTemplate(Transform parent)
+    {
+        var go = new GameObject("Card");
+        go.SetActive(false);
+        go.AddComponent<RectTransform>();
+        go.AddComponent<Button>();
+        var card = go.AddComponent<LevelCardController>();
+        GameObject Child(string field)
+        {
+            var c = new GameObject(field);
+            c.transform.SetParent(go.transform, false);
+            return c;
+        }
+        foreach (var f in new[] { "allStars", "activeStar1", "activeStar2", "activeStar3", "inactiveStar1", "inactiveStar2", "inactiveStar3", "saveImage" }) Set(card, f, Child(f));
+        foreach (var f in new[] { "levelname", "levelSubtext" }) Set(card, f, Child(f).AddComponent<Text>());
+        foreach (var f in new[] { "cardImage", "lockImage" }) Set(card, f, Child(f).AddComponent<Image>());
+        go.transform.SetParent(parent, false);
+        go.SetActive(true);
+        return card;
+    }
+
+    static bool Locked(LevelCardController card) => !((GameObject)Get(card, "allStars")).activeSelf;
+
+    [Fact]
+    public void MissionSelectLocksCardsByTotalStarsAndScrollsToLatestCompletedMission()
+    {
+        Stars(6, 1);
+        Stars(7, 1);
+        LoadScene(1);
+        var content = new GameObject("Cards");
+        content.SetActive(false);
+        content.AddComponent<RectTransform>();
+        var cards = content.AddComponent<LevelCardsController>();
+        Set(cards, "cardTemplate", CardTemplate(content.transform).gameObject);
+        Set(cards, "doubleCardTemplate", new GameObject());
+        Set(cards, "emptyCard", new GameObject());
+        content.SetActive(true);
+        Frames(1);
+        var list = (List<LevelCardController>)Get(cards, "cards");
+        Assert.Equal(new[] { 6, 7, 8, 9 }, list.Select(c => c.getLevel().level.buildIndex));
+        for (int i = 0; i < list.Count; i++) list[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(300 * i, 0);
+        Assert.Equal(new[] { false, false, false, true }, list.Select(Locked));
+
+        var lockedDialog = Make<MissionLockedDialogController>(("starsLeft", Ui<Text>()));
+        lockedDialog.gameObject.SetActive(false);
+        Make<MissionsSelectNavigator>(("topBar", Make<TopBarController>()), ("shopButton", Ui<Button>()), ("continueButton", Ui<Button>()),
+            ("levelCards", cards), ("missionLockedDialog", lockedDialog));
+        Frames(2);
+        // latest completed is the second card (build index 7): centred at -300 + 1920/2 * 720/1080
+        Assert.Equal(340f, content.GetComponent<RectTransform>().anchoredPosition.x, 3);
+
+        list[3].clicked();
+        Assert.True(lockedDialog.gameObject.activeSelf);
+        Assert.Equal("1", ((Text)Get(lockedDialog, "starsLeft")).text);
+
+        PlayerPrefs.SetInt("unlockedall", 111);
+        Assert.False(Locked(CardTemplate(content.transform).setup(list[3].getLevel(), 4)));
+    }
+
+    [Fact]
+    public void StarTotalsAreCappedPerLevelAndOnlyPrologueIsClickableBeforeAnyStar()
+    {
+        PlayerPrefs.SetInt("unlockedall", 111);
+        var levels = LevelsSettings.getSettings().getLevels();
+        var prologue = CardTemplate(null).setup(levels[0], 1);
+        var assault = CardTemplate(null).setup(levels[1], 2);
+        Assert.True(prologue.GetComponent<Button>().interactable);
+        Assert.False(assault.GetComponent<Button>().interactable);
+        Stars(6, 2);
+        Stars(7, 5);
+        Stars(8, 2);
+        Assert.Equal(1 + 3 + 2, LevelsProgressManager.getAllStarsAchieved());
+    }
+
+    [Fact]
+    public void MissionRoundsCountClonesShowStarsReplayRecordsAndEndOnLastClone()
+    {
+        var unit = UnitsSettings.getUnit(1);
+        Set(unit, "unitPrefab", Kept(new GameObject("Unit")));
+        Set(unit, "clonePrefab", Kept(Make<CloneController>().gameObject));
+        SceneManager.SceneBuilder = i => MissionScene();
+        SceneManager.LoadScene(7);
+        string[] labels = { "1/3", "2/3", "3/3", "4/5", "5/5", "6/8", "7/8", "8/8" };
+        for (int c = 0; c < labels.Length; c++)
+        {
+            Assert.True(Headless.RunUntil(() => SingleplayerGameController.getInstance()?.CurrentRound == c + 2, 600), "round " + (c + 2));
+            var game = SingleplayerGameController.getInstance();
+            Assert.Equal(labels[c], starsLabel.text);
+            Assert.Equal(c, CloningManager.Instance.getCloneCount());
+            MoneyManager.instance.addMoney(c == 0 ? 250 : 100);
+            game.OnUnitSelected(1);
+            Assert.Equal(150, MoneyManager.instance.getMoney());
+            CloningManager.Instance.createRecording(1, Vector3.zero);
+            CloningManager.Instance.addRecordToCurrent(new UnitPositionRecord(0.1f, 1, 0));
+            CloningManager.Instance.addRecordToCurrent(new UnitPositionRecord(0.2f, 2, 0));
+            if (c == 1)
+            {
+                Assert.Equal(150, Persisted(PersistedKey.SAVED_BLU_COINS));
+                Headless.RunUntil(() => GameTimeController.instance.getCurrentRoundTime() >= 0.15f, 100);
+                var clone = (CloneController)Get(CloningManager.Instance.getCloneRecords()[0], "clone");
+                Assert.Equal(1f, clone.transform.position.x);
+                Headless.RunUntil(() => GameTimeController.instance.getCurrentRoundTime() >= 0.25f, 100);
+                Assert.Equal(2f, clone.transform.position.x);
+            }
+            game.OnLocalPlayerDied();
+        }
+        Assert.Equal("You have used all of your clones!", failedReason.text);
+        Assert.False(GameSavingManager.Instance.hasSave(7));
+    }
+
+    [Fact]
+    public void MissionStateSavedMidMissionIsResumedFromTheFile()
+    {
+        var first = new UnitMovementsRecord(3, 1.5f, new Vector3(2, 4, 0));
+        first.addRecord(new UnitPositionRecord(0.1f, 1, 2));
+        var records = new List<UnitMovementsRecord> { first, new UnitMovementsRecord(2, 0.5f, Vector3.zero) };
+        GameSavingManager.Instance.saveMissionState(7, records);
+        new PersistedValue(PersistedKey.SAVED_BLU_COINS, 0).setValue(120);
+        Assert.True(GameSavingManager.Instance.hasSave(7));
+        Assert.False(GameSavingManager.Instance.hasSave(8));
+
+        SceneManager.SceneBuilder = i => MissionScene();
+        LoadScene(7);
+        var game = SingleplayerGameController.getInstance();
+        Assert.Equal(4, game.CurrentRound); // as when played on: round 2 is the first with no clone
+        Assert.True(game.previewShown);
+        Assert.Equal("3/3", starsLabel.text);
+        Assert.Equal(120, MoneyManager.instance.getMoney());
+        var loaded = CloningManager.Instance.getCloneRecords();
+        Assert.NotSame(records, loaded);
+        Assert.Equal(new[] { 3, 2 }, loaded.Select(r => r.getUnitId()));
+        Assert.Equal(1.5f, loaded[0].getSpawnTime());
+        Assert.Equal(new Vector3(2, 4, 0), loaded[0].getSpawnPosition());
+        Assert.Equal(0.1f, loaded[0].getCurrentRecord().getTime());
+
+        GameSavingManager.Instance.deleteSave();
+        Assert.False(GameSavingManager.Instance.hasSave(7));
+    }
+
+    [Fact]
+    public void MissionCompletedDialogRecordsStarsClonesAndTimeAndOffersFirstReward()
+    {
+        LoadScene(7);
+        GameTimeController.instance = Make<GameTimeController>();
+        var completed = new List<int>();
+        GlobalCallbacksManager.Instance.onMissionCompleted += (prev, stars, id, clones) => completed.AddRange(new[] { prev, stars, id, clones });
+        var stars = new[] { Ui<Animator>(), Ui<Animator>(), Ui<Animator>() };
+        var clonesText = Ui<Text>();
+        var reward = new GameObject("Reward");
+        reward.SetActive(false);
+        var dialog = Make<MissionCompletedDialogController>(("missionImage", Ui<Image>()), ("missionName", Ui<Text>()), ("clonesUsedText", clonesText),
+            ("timeUsedText", Ui<Text>()), ("star1", stars[0]), ("star2", stars[1]), ("star3", stars[2]), ("reward", reward),
+            ("bottom", new GameObject("Bottom")), ("rewardImage", Ui<Image>()), ("rewardText", Ui<Text>()));
+
+        dialog.setup(65.7f, 4);
+        Seconds(2);
+        Assert.Equal(2, LevelsProgressManager.getStarsAchieved(7));
+        Assert.Equal(4, LevelsProgressManager.getClonesRecord(7));
+        Assert.Equal(65, LevelsProgressManager.getTimeRecord(7));
+        Assert.Equal(new[] { 0, 2, 7, 4 }, completed);
+        Assert.Equal("4", clonesText.text);
+        Assert.Equal(new[] { true, true, false }, stars.Select(s => s.GetBool("active")));
+        Assert.True(reward.activeSelf);
+    }
+
+    [Fact]
+    public void ReplaysOnlyRaiseStarsAndReplaceRecordsWithFewerClonesOrSameClonesFaster()
+    {
+        LevelsProgressManager.trackLevelCompleted(7, 4, 65.7f);
+        LevelsProgressManager.trackLevelCompleted(7, 4, 60.2f);
+        LevelsProgressManager.trackLevelCompleted(7, 4, 61f);
+        Assert.Equal((2, 4, 60), (LevelsProgressManager.getStarsAchieved(7), LevelsProgressManager.getClonesRecord(7), LevelsProgressManager.getTimeRecord(7)));
+        LevelsProgressManager.trackLevelCompleted(7, 9, 10f);
+        Assert.Equal((2, 4, 60), (LevelsProgressManager.getStarsAchieved(7), LevelsProgressManager.getClonesRecord(7), LevelsProgressManager.getTimeRecord(7)));
+        LevelsProgressManager.trackLevelCompleted(7, 3, 70f);
+        Assert.Equal((3, 3, 70), (LevelsProgressManager.getStarsAchieved(7), LevelsProgressManager.getClonesRecord(7), LevelsProgressManager.getTimeRecord(7)));
+        LevelsProgressManager.trackLevelCompleted(6, 9, 5f);
+        Assert.Equal(1, LevelsProgressManager.getStarsAchieved(6));
+    }
+
+    [Fact]
+    public void SandboxUnlocksAt58StarsAndShowsItsKillAndCloneCounters()
+    {
+        LoadScene(4);
+        var chunk = Make<SandboxChunkController>(("length", 100f));
+        Set(UnitsSettings.getUnit(1), "unitPrefab", new GameObject("Unit"));
+        Make<SpawnMachineController>(("spawnPlace", new GameObject()));
+        var counter = Ui<Text>().gameObject.AddComponent<CloneCountTextController>();
+        foreach (var f in new[] { "threeStarsShadow", "oneStarShadow", "cloneCountShadow", "cloneCountNostarsShadow" }) Set(counter, f, new GameObject(f));
+        Set(counter, "starsPanel", Ui<RectTransform>());
+        var go = new GameObject("Game");
+        go.SetActive(false);
+        var sandbox = go.AddComponent<SandboxGameController>();
+        go.AddComponent<SingleplayerCloningManager>();
+        go.AddComponent<GameTimeController>();
+        Set(go.AddComponent<SandboxGenerator>(), "firstStageChunkPrefabs", new[] { chunk });
+        go.SetActive(true);
+        Frames(1);
+        for (int i = 0; i < 3; i++) sandbox.SpawnUnit(1);
+        for (int i = 0; i < 5; i++) GlobalCallbacksManager.Instance.singleplayerEnemyKilled(10);
+
+        var levels = new List<Level>();
+        for (int i = 0; i < 20; i++)
+        {
+            var level = ScriptableObject.CreateInstance<LevelSettings>();
+            level.buildIndex = 10 + i;
+            levels.Add(new Level { level = level });
+            Stars(10 + i, i < 19 ? 3 : 0);
+        }
+        Set(LevelsSettings.getSettings(), "levels", levels);
+        Text starsText = Ui<Text>(), kills = Ui<Text>(), clones = Ui<Text>();
+        var detail = Make<mSandboxDetailController>(("lockedObject", new GameObject()), ("unlockedObject", new GameObject()), ("starsToUnlockText", starsText),
+            ("starsToUnlockProgress", new GameObject().transform), ("priceText", Ui<Text>()), ("enemiesKilledText", kills), ("clonesCreatedText", clones));
+        detail.show();
+        Assert.Equal("57/58", starsText.text);
+        Assert.False(mSandboxDetailController.isSandboxUnlocked());
+        Stars(29, 1);
+        detail.show();
+        Assert.True(mSandboxDetailController.isSandboxUnlocked());
+        Assert.Equal(("5", "3"), (kills.text, clones.text));
+    }
+
+    [Fact]
+    public void ShopOpensShowroomWithTheUnitAndBackReturnsToShop()
+    {
+        Set(UnitsSettings.getUnit(3), "unitPrefab", Kept(new GameObject("Unit3")));
+        LoadScene(2);
+        var shop = Make<ShopNavigator>(("topBar", Make<TopBarController>()));
+        ShowroomController showroom = null;
+        SceneManager.SceneBuilder = i => { if (i == 3) showroom = Make<ShowroomController>(("topBar", Make<TopBarController>()), ("spawnPlace", new GameObject().transform)); };
+        Frames(1);
+        shop.showUnitShowroom(3);
+        Assert.True(Headless.RunUntil(() => showroom != null && showroom.unit != null, 600));
+        Assert.Equal(3, ShowroomController.unitId);
+        Assert.Equal("Unit3(Clone)", showroom.unit.name);
+        Frames(60);
+        showroom.getTopBar().backPressed();
+        Assert.True(Headless.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2, 600));
+    }
+}

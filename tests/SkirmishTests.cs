@@ -1,0 +1,252 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SkirmishTests : GameTest, IDisposable
+{
+    public SkirmishTests()
+    {
+        ResetStatics();
+    }
+
+    void IDisposable.Dispose()
+    {
+        ResetStatics();
+    }
+
+    static void ResetStatics()
+    {
+        mNetworkBehaviour.OFFLINE_MODE = true;
+        mNetworkBehaviour.SOLO_MODE = false;
+        SkirmishGameController.casual = false;
+        SetStatic(typeof(SkirmishGameController), "firstTurn", null);
+        SetStatic(typeof(ConnectionController), "instance", null);
+    }
+
+    static void SetRating(int rating) => new PersistedValue(PersistedKey.SKIRMISH_RATING, 0).setValue(rating);
+
+    static void SetLevel(int unitId, int level) => new PersistedValue(PersistedKey.UNIT_LEVEL.setSuffix(unitId), 0).setValue(level);
+
+    static ConnectionController Connected()
+    {
+        var cc = new GameObject("ConnectionController").AddComponent<ConnectionController>();
+        cc.connect(() => { });
+        Assert.True(Headless.RunUntil(cc.isConnected, 60));
+        return cc;
+    }
+
+    [Fact]
+    public void RankedQuickplayFindsOpponentAndHostTimesLatencyUntilLeaving()
+    {
+        StartGame();
+        SetRating(700);
+        var cc = Connected();
+        var pings = 0;
+        PhotonNetwork.EventCallback count = (code, content, sender) => { if (code == mNetworkEventCode.REFRESH_LATENCY) pings++; };
+        PhotonNetwork.OnEventCall += count;
+        try
+        {
+            var result = ConnectionController.MatchmakingResult.WAITING;
+            cc.findRankedQuickplaySkirmishMatch(r => result = r);
+            Assert.True(Headless.RunUntil(() => result != ConnectionController.MatchmakingResult.WAITING, 600));
+            Assert.Equal(ConnectionController.MatchmakingResult.SUCCESS, result);
+            Assert.Equal(700, cc.getCoplayer().getRating());
+            Assert.Equal(1, cc.getCoplayer().getUnitLevel(1));
+            Assert.True(cc.isHost());
+            Assert.Equal(80, cc.getLatency());
+            Frames(2);
+            Assert.Equal(1, pings);
+            Assert.InRange(cc.getLatency(), 1, 79);
+            Seconds(2.1f);
+            Assert.Equal(2, pings);
+            cc.onConnectionEnded();
+            Assert.False((bool)Get(Get(cc, "latencyCalculator"), "running"));
+            Assert.True(mNetworkBehaviour.SOLO_MODE);
+        }
+        finally
+        {
+            PhotonNetwork.OnEventCall -= count;
+        }
+    }
+
+    [Fact]
+    public void HigherRatingHostsTheMatch()
+    {
+        SetRating(1200);
+        var cc = new GameObject("ConnectionController").AddComponent<ConnectionController>();
+        var client = mPhotonClient.createClient();
+        var resolveHost = typeof(mPhotonClient).GetMethod("resolveHost", BindingFlags.Instance | BindingFlags.NonPublic);
+        cc.setCoplayer(new mPlayer("B", null, new Dictionary<int, int>(), 1199, 1));
+        resolveHost.Invoke(client, null);
+        Assert.True(client.isHost);
+        cc.setCoplayer(new mPlayer("B", null, new Dictionary<int, int>(), 1201, 1));
+        resolveHost.Invoke(client, null);
+        Assert.False(client.isHost);
+    }
+
+    [Fact]
+    public void CloningMachineLevelIsAverageLevelPlusFourTenthsTruncated()
+    {
+        // four units and two equipment pieces: level sum 15 averages 2.5, 16 averages 2.67
+        int[] ids = { 1, 2, 3, 4, 201, 202 };
+        foreach (var id in ids) SetLevel(id, 0);
+        Assert.Equal(1, Singleton<UserProgressManager>.Instance.getMpCloningMachineLevel());
+        foreach (var id in ids) SetLevel(id, id == 1 || id == 2 || id == 3 ? 3 : 2);
+        Assert.Equal(2, Singleton<UserProgressManager>.Instance.getMpCloningMachineLevel());
+        SetLevel(4, 3);
+        Assert.Equal(3, Singleton<UserProgressManager>.Instance.getMpCloningMachineLevel());
+    }
+
+    [Fact]
+    public void VersionGateStopsOrMarksOutdated()
+    {
+        var answer = "mpstopped";
+        var listener = new HttpListener();
+        int port = new System.Random().Next(20000, 40000);
+        listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        listener.Start();
+        ThreadPool.QueueUserWorkItem(_ =>
+        {
+            try
+            {
+                while (true)
+                {
+                    var ctx = listener.GetContext();
+                    var body = Encoding.UTF8.GetBytes(answer);
+                    ctx.Response.OutputStream.Write(body, 0, body.Length);
+                    ctx.Response.Close();
+                }
+            }
+            catch (Exception) { }
+        });
+        Environment.SetEnvironmentVariable("WWW_HOST_MAP", "versions.example=127.0.0.1:" + port);
+        try
+        {
+            Assert.True(Gate().GetBool("stopped"));
+            answer = "2";
+            var outdated = Gate();
+            Assert.True(outdated.GetBool("outdated"));
+            Assert.False(outdated.GetBool("stopped"));
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("WWW_HOST_MAP", null);
+            listener.Stop();
+        }
+    }
+
+    static Animator Gate()
+    {
+        var starter = new GameObject("Starter").AddComponent<MultiplayerConnectionStarter>();
+        var animator = starter.gameObject.AddComponent<Animator>();
+        starter.startConnecting(() => { });
+        for (int i = 0; i < 2000 && !animator.GetBool("stopped") && !animator.GetBool("outdated"); i++)
+        {
+            Thread.Sleep(1);
+            Headless.RunFrame();
+        }
+        return animator;
+    }
+
+    [Fact]
+    public void StageResultTravelsAsBehaviourMessageAndLimitsSecondStage()
+    {
+        var data = mNetworkBehaviourMessageBuilder.getBuilder(7, (byte)MultiplayerGameController.NetworkMessageType.FirstRoundEnded)
+            .addBooleans(true).addInts(3).addFloats(1.5f, 30f).getMessageData().ToArray();
+        var message = mNetworkBehaviourMessage.createMessage(data, true, 0);
+        Assert.Equal(7, message.getReceiverNetworkIdentity());
+
+        var go = new GameObject("Game");
+        go.SetActive(false);
+        var game = go.AddComponent<SkirmishGameController>();
+        var isLastRound = typeof(SkirmishGameController).GetMethod("IsLastRound", BindingFlags.Instance | BindingFlags.NonPublic);
+        game.CurrentRound = 8;
+        Assert.False((bool)isLastRound.Invoke(game, null));
+        game.CurrentRound = 9;
+        Assert.True((bool)isLastRound.Invoke(game, null));
+
+        typeof(SkirmishGameController).GetMethod("receiveNetworkMessage", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(game, new object[] { message });
+        var turn = game.getFirstTurnResult();
+        Assert.True(turn.Succes);
+        Assert.Equal(3, turn.Clones);
+        Assert.Equal(1.5f, turn.Time);
+        Assert.Equal(30f, turn.StageTime);
+        game.CurrentRound = 3;
+        Assert.False((bool)isLastRound.Invoke(game, null));
+        game.CurrentRound = 4;
+        Assert.True((bool)isLastRound.Invoke(game, null));
+    }
+
+    [Fact]
+    public void RankedRatingStakeIsTakenAtStartAndSettledByResult()
+    {
+        var ratings = Singleton<SkirmishRatingManager>.Instance;
+        ratings.initialise();
+        SetRating(1500);
+        ratings.rankedMatchStarted(1500);
+        Assert.Equal(1476, Persisted(PersistedKey.SKIRMISH_RATING));
+        Assert.Equal(1500, ratings.getRating());
+        Assert.Equal(24, ratings.rankedMatchWon(1500));
+        Assert.Equal(1524, Persisted(PersistedKey.SKIRMISH_RATING));
+
+        SetRating(1500);
+        ratings.rankedMatchStarted(1500);
+        ratings.rankedMatchDraw();
+        Assert.Equal(1500, Persisted(PersistedKey.SKIRMISH_RATING));
+
+        ratings.rankedMatchStarted(1500);
+        Assert.Equal(-24, ratings.rankedMatchLost());
+        Assert.Equal(1476, ratings.getRating());
+    }
+
+    [Fact]
+    public void RatingChangesAreClampedAtTheFloorAndBrackets200Wide()
+    {
+        var ratings = Singleton<SkirmishRatingManager>.Instance;
+        ratings.initialise();
+        SetRating(0);
+        ratings.rankedMatchStarted(200);
+        Assert.Equal(0, ratings.getRating());
+        Assert.Equal(100, ratings.rankedMatchWon(200));
+        Assert.Equal(100, ratings.getRating());
+
+        SetRating(510);
+        ratings.rankedMatchStarted(3000);
+        Assert.Equal(500, Persisted(PersistedKey.SKIRMISH_RATING));
+        Assert.Equal(-10, ratings.rankedMatchLost());
+
+        SetRating(4000);
+        Assert.Equal(10, ratings.rankedMatchWon(0));
+
+        Assert.Equal(RatingBracket.BRONZE1, ratings.getBracket(199));
+        Assert.Equal(RatingBracket.BRONZE2, ratings.getBracket(200));
+        Assert.Equal(RatingBracket.GOLD1, ratings.getBracket(1799));
+        Assert.Equal(RatingBracket.GOLD2, ratings.getBracket(1800));
+        Assert.Equal(RatingBracket.GOLD4, ratings.getBracket(2200));
+    }
+
+    [Fact]
+    public void TrainingBattleFacesStrongerCopyInSoloModeScene37()
+    {
+        SetLevel(1, 4);
+        SetLevel(2, 9);
+        SetRating(900);
+        var cc = Connected();
+        var go = new GameObject("Lobby");
+        go.SetActive(false);
+        go.AddComponent<mLobbyNavigator>().startAIBattle(false);
+        var ai = cc.getCoplayer();
+        Assert.Equal(mLobbyNavigator.TRAINING_COPLAYER_NAME, ai.getNickname());
+        Assert.Equal(new[] { 5, 9, 1, 1, 1, 1 }, new[] { ai.getUnitLevel(1), ai.getUnitLevel(2), ai.getUnitLevel(3), ai.getUnitLevel(4), ai.getUnitLevel(201), ai.getUnitLevel(202) });
+        Assert.Equal(900, ai.getRating());
+        Assert.False(cc.isHost());
+        Assert.True(mNetworkBehaviour.SOLO_MODE);
+        Assert.True(Headless.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 37, 600));
+    }
+}
