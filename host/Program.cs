@@ -9,6 +9,8 @@ static class Program
     static int Main()
     {
         Console.WriteLine("data folder: " + Application.persistentDataPath);
+        var deviceId = new PersistedProString("akountdevajsid");
+        Console.WriteLine("saved device id: " + (deviceId.getValue() ?? "none"));
         new GameObject("Starter").AddComponent<Starter>();
         new GameObject("SetupController").AddComponent<SetupController>();
         bool loggedIn = false;
@@ -17,7 +19,7 @@ static class Program
             if (!loggedIn && PlayfabManager.Instance.isLoggedIn())
             {
                 loggedIn = true;
-                Console.WriteLine("logged in, account " + PlayfabManager.Instance.getPlayfabId());
+                Console.WriteLine("logged in with device id " + deviceId.getValue() + ", account " + PlayfabManager.Instance.getPlayfabId());
             }
             return SetupController.loaded || SceneManager.GetActiveScene().buildIndex == 6;
         }, 60 * 60);

@@ -33,9 +33,7 @@ namespace Firebase.RemoteConfig
             this.value = value;
         }
 
-        public string StringValue { get { return Convert.ToString(value); } }
         public long LongValue { get { return Convert.ToInt64(value); } }
-        public double DoubleValue { get { return Convert.ToDouble(value); } }
         public bool BooleanValue { get { return Convert.ToBoolean(value); } }
     }
 

@@ -24,11 +24,6 @@ namespace PlayFab
         public PlayFabErrorCode Error;
         public string ErrorMessage;
         public Dictionary<string, List<string>> ErrorDetails;
-
-        public string GenerateErrorReport()
-        {
-            return Error + ": " + ErrorMessage;
-        }
     }
 
     public class UserAccountInfo

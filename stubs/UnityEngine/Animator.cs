@@ -24,7 +24,6 @@ namespace UnityEngine
         T Get<T>(string name) => values.TryGetValue(name, out var v) && v is T t ? t : default;
         public bool GetBool(string name) => Get<bool>(name);
         public float GetFloat(string name) => Get<float>(name);
-        public int GetInteger(string name) => Get<int>(name);
         public void SetFloat(string name, float value) => values[name] = value;
         public void SetInteger(string name, int value) => values[name] = value;
         public void SetBool(string name, bool value)
@@ -34,7 +33,6 @@ namespace UnityEngine
             if (value && !was) Fire(name);
         }
         public void SetTrigger(string name) { values[name] = true; Fire(name); }
-        public void ResetTrigger(string name) => values[name] = false;
         public void Play(string stateName) => Fire(stateName);
 
         void Fire(string key)

@@ -31,7 +31,6 @@ namespace UnityEngine
             get => enabledField;
             set { if (enabledField == value) return; enabledField = value; if (go != null) UpdateState(go.activeInHierarchy); }
         }
-        public bool isActiveAndEnabled => live;
 
         internal override void UpdateState(bool active)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine
         sealed class ConsoleLogger : ILogger { public bool logEnabled { get; set; } = true; }
         static readonly ConsoleLogger theLogger = new ConsoleLogger();
         public static ILogger logger => theLogger;
-        public static ILogger unityLogger => theLogger;
 
         public static void Log(object message) => Write(LogType.Log, message, "");
         public static void LogWarning(object message) => Write(LogType.Warning, message, "Warning: ");

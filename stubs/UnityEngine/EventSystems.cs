@@ -21,7 +21,6 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData : BaseEventData
     {
-        public int pointerId;
         public Vector2 position, delta, pressPosition;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
@@ -41,7 +40,6 @@ namespace UnityEngine.EventSystems
         public float distance;
         public int index, depth, sortingLayer, sortingOrder;
         public Vector2 screenPosition;
-        public Vector3 worldPosition;
     }
 
     public interface IEventSystemHandler { }

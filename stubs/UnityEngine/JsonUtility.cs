@@ -30,6 +30,5 @@ namespace UnityEngine
 
         public static T FromJson<T>(string json) => JsonConvert.DeserializeObject<T>(json, settings);
         public static object FromJson(string json, Type type) => JsonConvert.DeserializeObject(json, type, settings);
-        public static string ToJson(object obj) => JsonConvert.SerializeObject(obj, settings);
     }
 }

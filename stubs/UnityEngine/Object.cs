@@ -20,7 +20,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name + " (" + GetType().Name + ")";
-        public int GetInstanceID() => GetHashCode();
 
         public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, false, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Cloner.Clone(original, parent, false, null);
@@ -33,7 +32,6 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Cloner.Clone(original, null, false, null);
 
         public static void Destroy(Object obj) { if (!IsNull(obj)) Headless.pendingDestroy.Add(obj); }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Headless.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {

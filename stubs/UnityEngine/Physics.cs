@@ -20,7 +20,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
     }
 
     public class BoxCollider2D : Collider2D
