@@ -1,10 +1,9 @@
-// J29 quests: slots, timing, tracking, progress storage and the reward path.
+// J29 quests: slots, timing, tracking and progress storage (the reward path: ViewTests).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class QuestTests : GameTest
@@ -19,11 +18,6 @@ public class QuestTests : GameTest
         return quests.getCurrentQuests().Select(q => q.getName()).ToArray();
     }
 
-    static RectTransform Rect()
-    {
-        return new GameObject("rect").AddComponent<RectTransform>();
-    }
-
     static void Won(bool casual)
     {
         GlobalCallbacksManager.Instance.skirmishMatchEnded(new GlobalCallbacksManager.SkirmishMatchResultData(
@@ -31,7 +25,7 @@ public class QuestTests : GameTest
     }
 
     [Fact]
-    public void FirstQuestComesAfterAnHourAndPaysItsRewardThroughTheCard()
+    public void FirstQuestComesAfterAnHourAndCountsOnceViewed()
     {
         var quests = QuestsManager.Instance;
         Assert.InRange(quests.getTimeForNextQuest().TotalMinutes, 59.9, 60);
@@ -49,21 +43,6 @@ public class QuestTests : GameTest
         GlobalCallbacksManager.Instance.unitUpgraded(1);
         Assert.Equal(1, Persisted(PersistedKey.QUEST_PROGRESS.setSuffix(0)));
         Assert.True(quest.isCompleted());
-
-        var drop = new GameObject("drop");
-        drop.AddComponent<RectTransform>();
-        var animator = drop.AddComponent<CurrencyDropAnimator>();
-        Set(animator, "images", new Image[0]);
-        drop.SetActive(false);
-        Make<TopBarController>(("coinIcon", Rect()), ("dnaIcon", Rect()), ("currencyDrop", animator));
-        var image = Rect().gameObject.AddComponent<Image>();
-        var card = Make<QuestCardController>(("quest", quest), ("index", 0), ("rewardImage", image));
-        int dna = CurrencyManager.Instance.GetCurrentDNA();
-        card.collectRewardFinal();
-        Seconds(2);
-        Assert.Equal(dna + 100, CurrencyManager.Instance.GetCurrentDNA());
-        Assert.Empty(quests.getCurrentQuests());
-        Assert.Equal(-1, Persisted(PersistedKey.CURRENT_QUEST.setSuffix(0), -1));
     }
 
     [Fact]

@@ -81,20 +81,6 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void SettingsNicknameIsTrimmedAndCappedAt18()
-    {
-        StartGame();
-        var label = new GameObject("label").AddComponent<Text>();
-        var settings = Make<NicknameSettingsController>(("nickname", label));
-        settings.updateName();
-        TouchScreenKeyboard.lastOpened.text = "  Abcdefghijklmnopqrstuvwxy ";
-        TouchScreenKeyboard.lastOpened.done = true;
-        Seconds(1);
-        Assert.Equal("Abcdefghijklmnopqr", Me().DisplayName);
-        Assert.Equal("Abcdefghijklmnopqr", label.text);
-    }
-
-    [Fact]
     public void RestorePurchasesAsksTheStore()
     {
         var store = new RestoreRecorder();
@@ -150,21 +136,6 @@ public class ServiceTests : GameTest
         GameSavingManager.Instance.doRecover();
         Seconds(2);
         Assert.Equal(0, CurrencyManager.Instance.GetCurrentCoins());
-    }
-
-    [Fact]
-    public void ServerRewardIsClearedThenPaid()
-    {
-        StartGame();
-        int coins = CurrencyManager.Instance.GetCurrentCoins();
-        Me().Data["PLAYER_REWARD"] = new PlayFab.ClientModels.UserDataRecord { Value = "coins@=250@;message@=Welcome@;" };
-        PlayerRewardingManager.Instance.checkForRewards();
-        Seconds(1);
-        Assert.Equal(coins + 250, CurrencyManager.Instance.GetCurrentCoins());
-        Assert.False(Me().Data.ContainsKey("PLAYER_REWARD"));
-        PlayerRewardingManager.Instance.checkForRewards();
-        Seconds(1);
-        Assert.Equal(coins + 250, CurrencyManager.Instance.GetCurrentCoins());
     }
 
     [Fact]

@@ -204,8 +204,12 @@ public class ViewTests : GameTest
         Assert.Equal("250", Field<Text>(dialog, "amount").text);
         Assert.Equal("Welcome", Field<Text>(dialog, "messageText").text);
         Assert.Equal("Canvas", dialog.transform.parent.name);
+        Assert.False(PlayFabTitle.Find(PlayfabManager.Instance.getPlayfabId()).Data.ContainsKey("PLAYER_REWARD"));
         dialog.OK();
         Frames(1);
         Assert.Null(Object.FindObjectOfType<mCoinsEarnedDialogController>());
+        PlayerRewardingManager.Instance.checkForRewards();
+        Seconds(1);
+        Assert.Equal(coins + 250, CurrencyManager.Instance.GetCurrentCoins());
     }
 }
