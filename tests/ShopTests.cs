@@ -161,16 +161,18 @@ public class ShopTests : ShopSceneTest
         var wallet = Wallet(0, 0);
         Singleton<IAPManager>.Instance.startPurchase("missionsunlock");
         Singleton<IAPManager>.Instance.startPurchase("specialoffer2");
+        Singleton<IAPManager>.Instance.startPurchase("dna1");
         Frames(2);
         Assert.False(LevelsProgressManager.unlockedAll());
         Assert.Equal((0, 0), (wallet.GetCurrentCoins(), wallet.GetCurrentDNA()));
 
         UnityEngine.Purchasing.UnityPurchasing.CompletePurchase("missionsunlock");
         UnityEngine.Purchasing.UnityPurchasing.CompletePurchase("specialoffer2");
+        UnityEngine.Purchasing.UnityPurchasing.CompletePurchase("dna1");
 
         Assert.Equal(111, PlayerPrefs.GetInt("unlockedall"));
         Assert.True(LevelsProgressManager.unlockedAll());
-        Assert.Equal((800, 5000), (wallet.GetCurrentCoins(), wallet.GetCurrentDNA()));
+        Assert.Equal((800, 7000), (wallet.GetCurrentCoins(), wallet.GetCurrentDNA()));
     }
 
     [Fact]
