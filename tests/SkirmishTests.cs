@@ -249,4 +249,97 @@ public class SkirmishTests : GameTest, IDisposable
         Assert.True(mNetworkBehaviour.SOLO_MODE);
         Assert.True(Headless.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 37, 600));
     }
+
+    static mUiManager MatchUi(MultiplayerResultPanel panel = null)
+    {
+        var coins = Make<UnityEngine.UI.Text>();
+        coins.transform.SetParent(new GameObject("Coins").transform);
+        return Make<mUiManager>(("skirmishTimer", Make<SkirmishTimer>()), ("synchronizingPanel", new GameObject()), ("moreButton", new GameObject()),
+            ("moreDialog", new GameObject()), ("surrenderDialog", new GameObject()), ("buyPanel", new GameObject()), ("exitButton", new GameObject()),
+            ("topPanelGameStatusObjects", new GameObject[0]), ("nextTurnCoins", coins), ("victoryPanel", panel));
+    }
+
+    static ConnectionController Client() => Make<ConnectionController>(("connectionClient", mPhotonClient.createClient()));
+
+    static SkirmishGameController Game()
+    {
+        var go = new GameObject("Game");
+        go.SetActive(false);
+        return go.AddComponent<SkirmishGameController>();
+    }
+
+    [Fact]
+    public void MatchResultFollowsAttackOutcomeHostRoleAndFirstStage()
+    {
+        var panel = Make<MultiplayerResultPanel>(("resultImage", Make<UnityEngine.UI.Image>()), ("resultSprites", new Sprite[3]), ("continueButton", new GameObject()),
+            ("emblemAnimator", Make<Animator>()), ("defeatEmblemAnimator", Make<Animator>()), ("drawEmblemAnimator", Make<Animator>()));
+        var ui = MatchUi(panel);
+        var cc = Client();
+        cc.setCoplayer(new mPlayer("B", null, new Dictionary<int, int>(), 1000, 1));
+        Make<GameTimeController>().MissionAwake();
+        var cam = new GameObject("Camera");
+        cam.SetActive(false);
+        cam.AddComponent<Camera>();
+        cam.AddComponent<CameraController>();
+        cam.SetActive(true);
+        var attacker = new GameObject("Attacker");
+        attacker.SetActive(false);
+        Set(attacker.AddComponent<DummyHealthCounter>(), "healthBar", Make<HealthBar>());
+        Make<SkirmishMachinesController>(("leftMachine", attacker), ("rightMachine", new GameObject("Defender")));
+        var game = Game();
+        var matchEnded = typeof(SkirmishGameController).GetMethod("matchEnded", BindingFlags.Instance | BindingFlags.NonPublic);
+        GlobalCallbacksManager.SkirmishMatchResultData ranked = null;
+        Singleton<GlobalCallbacksManager>.Instance.onSkirmishRankedEnded += d => ranked = d;
+
+        void Check(bool attackerWon, bool host, bool firstSucceeded, SkirmishMatchResult expected, int wins)
+        {
+            cc.setHost(host);
+            SetStatic(typeof(SkirmishGameController), "firstTurn", new SkirmishTurnResult(firstSucceeded, 3, 20f, 60f));
+            ranked = null;
+            ui.StartCoroutine((System.Collections.IEnumerator)matchEnded.Invoke(game, new object[] { attackerWon }));
+            Seconds(attackerWon ? 7.3f : 4.3f);
+            Assert.Null(ranked);
+            Seconds(0.3f);
+            Assert.Equal<SkirmishMatchResult?>(expected, ranked?.result);
+            Assert.Equal(expected, Get(panel, "skirmishResult"));
+            Assert.Equal(wins, LevelsProgressManager.getSkirmishWins());
+        }
+        Check(true, true, false, SkirmishMatchResult.VICTORY, 1);
+        Check(true, false, true, SkirmishMatchResult.DEFEAT, 1);
+        Check(false, false, false, SkirmishMatchResult.DRAW, 1);
+        Check(false, false, true, SkirmishMatchResult.VICTORY, 2);
+        Check(false, true, true, SkirmishMatchResult.DEFEAT, 2);
+    }
+
+    [Fact]
+    public void IncomeGrowsByRoundForAttackerAndIsFlatForDefender()
+    {
+        var coins = (UnityEngine.UI.Text)Get(MatchUi(), "nextTurnCoins");
+        var cc = Client();
+        var money = new GameObject("Money").AddComponent<MoneyManager>();
+        money.MissionAwake();
+        var game = Game();
+        var dealMoney = typeof(SkirmishGameController).GetMethod("dealMoney", BindingFlags.Instance | BindingFlags.NonPublic);
+        var enemy = (ProInt)Get(game, "enemyMoney");
+
+        cc.setHost(true);
+        game.CurrentRound = 3;
+        dealMoney.Invoke(game, null);
+        Assert.Equal(450, money.getMoney());
+        Assert.Equal(200, enemy.getValue());
+        Assert.Equal("+550", coins.text);
+
+        cc.setHost(false);
+        game.CurrentRound = 5;
+        dealMoney.Invoke(game, null);
+        Assert.Equal(650, money.getMoney());
+        Assert.Equal(850, enemy.getValue());
+        Assert.Equal("+200", coins.text);
+
+        game.CurrentRound = 9;
+        dealMoney.Invoke(game, null);
+        Assert.Equal(850, money.getMoney());
+        Assert.Equal(1900, enemy.getValue());
+        Assert.False(coins.transform.parent.gameObject.activeSelf);
+    }
 }
