@@ -348,6 +348,12 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
 
     public void logErrorEvent(string message)
     {
+        if (!firebaseReady)
+            return;
+
+        FirebaseAnalytics.LogEvent("error",
+          "message",
+           message);
     }
 
     public void setTestingDimension(string value)

@@ -13,6 +13,7 @@ public class LoggingManager : Singleton<LoggingManager>
 
     public void log(string msg)
     {
+        Debug.Log(msg);
     }
 
     void OnEnable()

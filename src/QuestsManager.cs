@@ -83,12 +83,12 @@ public class QuestsManager : Singleton<QuestsManager> {
         // uses up the daily replacement.
         questLastReplace.setValue("" + Singleton<TimeManager>.Instance.GetSecureDate().ToFileTimeUtc());
         int j = 0;
-        // index counts only filled slots, matching the compacted list from getCurrentQuests; a
-        // null slot ends the search.
+        // index counts only filled slots, matching the compacted list from getCurrentQuests; null
+        // slots are skipped.
         for(int i = 0; i < 3; i++)
         {
             if (currentQuests[i] == null)
-                return;
+                continue;
             if(j == index)
             {
                 // replace this quest

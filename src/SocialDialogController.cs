@@ -189,11 +189,11 @@ public class SocialDialogController : MonoBehaviour, IComparer<GameObject> {
     void friendsResult(List<PlayerFriend> friends) {
         foreach (PlayerFriend friend in friends) {
             GameObject card = Instantiate(friendCardTemplate, friendCardTemplate.transform.parent);
+            renderedCards.Add(card);
             card.GetComponent<FriendCardController>().initialise(friend, () => {
                 setOnlineCount();
             }, friendCardClicked);
             card.GetComponent<FriendCardController>().addAcceptInvitationListener(acceptInvitation);
-            renderedCards.Add(card);
         }
 
         sortCards();

@@ -145,8 +145,10 @@ public class UiManager : BaseUiManager
         GameTimeController.instance.pauseTime(true);
         optionsDisplayed = true;
         optionsPanel.SetActive(true);
-        // Line breaks in the level name are flattened so it fits on a single line.
-        optionsMissionNameText.text = LevelsSettings.getCurrentLevelSettings().levelName.Replace("\r", " ").Replace("\n", " ");
+        // Line breaks in the level name are flattened so it fits on a single line. The sandbox is
+        // no listed level and keeps its own name.
+        if (LevelsSettings.getCurrentLevelSettings() != null)
+            optionsMissionNameText.text = LevelsSettings.getCurrentLevelSettings().levelName.Replace("\r", " ").Replace("\n", " ");
         showUnitControl(false);
     }
 

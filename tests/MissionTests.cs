@@ -246,6 +246,8 @@ public class MissionTests : GameTest
         var counter = Ui<Text>().gameObject.AddComponent<CloneCountTextController>();
         foreach (var f in new[] { "threeStarsShadow", "oneStarShadow", "cloneCountShadow", "cloneCountNostarsShadow" }) Set(counter, f, new GameObject(f));
         Set(counter, "starsPanel", Ui<RectTransform>());
+        var options = new GameObject("Options");
+        var ui = Make<UiManager>(("optionsPanel", options), ("optionsMissionNameText", Ui<Text>()), ("defendingTimer", Ui<DefendMissionTimerController>()));
         var go = new GameObject("Game");
         go.SetActive(false);
         var sandbox = go.AddComponent<SandboxGameController>();
@@ -256,6 +258,14 @@ public class MissionTests : GameTest
         Frames(1);
         for (int i = 0; i < 3; i++) sandbox.SpawnUnit(1);
         for (int i = 0; i < 5; i++) GlobalCallbacksManager.Instance.singleplayerEnemyKilled(10);
+        var controls = Ui<RectTransform>();
+        ui.addUnitControlUI(controls);
+        Input.keysDown.Add(KeyCode.Escape);
+        Frames(1);
+        Input.keysDown.Clear();
+        Assert.True(options.activeSelf && !controls.gameObject.activeSelf);
+        ui.pausePressed();
+        Assert.False(options.activeSelf || !controls.gameObject.activeSelf);
 
         var levels = new List<Level>();
         for (int i = 0; i < 20; i++)

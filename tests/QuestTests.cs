@@ -61,17 +61,15 @@ public class QuestTests : GameTest
         Assert.InRange(quests.getTimeForNextQuest().TotalHours, 19.9, 20);
 
         Assert.True(quests.canChangeQuest());
-        typeof(QuestsManager).GetMethod("changeQuest", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(quests, new object[] { 0 });
-        Assert.Equal(new[] { "Climb the ranks", "Victorious", "Sniper duty" }, Names(quests));
-        Assert.False(quests.canChangeQuest());
-
         WaitStartedHoursAgo(quests, 10);
-        quests.questRewardCollected(1);
-        Assert.Equal(new[] { "Climb the ranks", "Sniper duty" }, Names(quests));
+        quests.questRewardCollected(0);
         Assert.InRange(quests.getTimeForNextQuest().TotalHours, 19.9, 20);
+        // the panel's index counts filled slots only: 0 is "Victorious", past the emptied first slot
+        typeof(QuestsManager).GetMethod("changeQuest", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(quests, new object[] { 0 });
+        Assert.Equal(new[] { "Climb the ranks", "Sniper duty" }, Names(quests));
+        Assert.False(quests.canChangeQuest());
         quests.questRewardCollected(1);
         Assert.Equal(new[] { "Climb the ranks" }, Names(quests));
-        Assert.InRange(quests.getTimeForNextQuest().TotalHours, 19.9, 20);
         Assert.Equal(-1, Persisted(PersistedKey.CURRENT_QUEST.setSuffix(2), -1));
     }
 

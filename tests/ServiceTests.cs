@@ -156,7 +156,12 @@ public class ServiceTests : GameTest
         var remote = RemoteConfigManager.Instance;
         Assert.Equal(30, remote.getVideoReward());
         Assert.Equal(0, remote.getCapsulePrice(3));
+        var logged = new List<string>();
+        Application.LogCallback log = (line, trace, type) => logged.Add(line);
+        Application.logMessageReceived += log;
         StartGame();
+        Application.logMessageReceived -= log;
+        Assert.Contains("X87X - GPGS init", logged);
         Assert.True(Headless.RunUntil(() => AnalyticsManager.Instance.isFirebaseReady(), 600));
         Frames(2);
         FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object> { { "capsulePrice3", 40 } });
@@ -168,10 +173,12 @@ public class ServiceTests : GameTest
         LevelsProgressManager.trackLevelCompleted(7, 4, 60f);
         LevelsProgressManager.trackLevelCompleted(7, 3, 50f);
         GlobalCallbacksManager.Instance.questRewardCollected();
+        Debug.LogError("boom");
         var names = FirebaseAnalytics.LoggedEvents.Select(e => e.Name).ToList();
         Assert.Single(names, "mission7CompletedFirstTime");
         Assert.Equal(2, names.Count(n => n == "mission7Completed"));
         Assert.Contains("questRewardCollected", names);
+        Assert.Contains("error", names);
     }
 
     [Fact]

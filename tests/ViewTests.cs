@@ -123,6 +123,7 @@ public class ViewTests : GameTest
             .Select(t => t.Find("Name").GetComponent<Text>().text).ToArray();
         Assert.Equal(new[] { "Bob", "Alice", PlayfabManager.Instance.getNickname() }, Names());
         Assert.Equal("ONLINE", list.GetChild(1).Find("Online").GetComponent<Text>().text);
+        Assert.Equal("2 online", list.parent.Find("Online").GetComponent<Text>().text);
 
         me.Invites.Add(new PlayFabAccount.Invite { inviter = PlayFabTitle.FindByName("Alice").PlayFabId, inviterNickname = "Alice", roomId = "INVITED-1-x", sent = DateTime.UtcNow });
         UserProgressManager.Instance.TutorialStage = 6;
