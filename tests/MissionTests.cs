@@ -95,9 +95,9 @@ public class MissionTests : GameTest
         content.SetActive(true);
         Frames(1);
         var list = (List<LevelCardController>)Get(cards, "cards");
-        Assert.Equal(new[] { 6, 7, 8, 9 }, list.Select(c => c.getLevel().level.buildIndex));
+        Assert.Equal(Enumerable.Range(6, 31), list.Select(c => c.getLevel().level.buildIndex));
         for (int i = 0; i < list.Count; i++) list[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(300 * i, 0);
-        Assert.Equal(new[] { false, false, false, true }, list.Select(Locked));
+        Assert.Equal(list.Select((c, i) => i > 2), list.Select(Locked));
 
         var lockedDialog = Make<MissionLockedDialogController>(("starsLeft", Ui<Text>()));
         lockedDialog.gameObject.SetActive(false);
@@ -257,22 +257,14 @@ public class MissionTests : GameTest
         for (int i = 0; i < 3; i++) sandbox.SpawnUnit(1);
         for (int i = 0; i < 5; i++) GlobalCallbacksManager.Instance.singleplayerEnemyKilled(10);
 
-        var levels = new List<Level>();
-        for (int i = 0; i < 20; i++)
-        {
-            var level = ScriptableObject.CreateInstance<LevelSettings>();
-            level.buildIndex = 10 + i;
-            levels.Add(new Level { level = level });
-            Stars(10 + i, i < 19 ? 3 : 0);
-        }
-        Set(LevelsSettings.getSettings(), "levels", levels);
+        for (int i = 7; i < 26; i++) Stars(i, 3);
         Text starsText = Ui<Text>(), kills = Ui<Text>(), clones = Ui<Text>();
         var detail = Make<mSandboxDetailController>(("lockedObject", new GameObject()), ("unlockedObject", new GameObject()), ("starsToUnlockText", starsText),
             ("starsToUnlockProgress", new GameObject().transform), ("priceText", Ui<Text>()), ("enemiesKilledText", kills), ("clonesCreatedText", clones));
         detail.show();
         Assert.Equal("57/58", starsText.text);
         Assert.False(mSandboxDetailController.isSandboxUnlocked());
-        Stars(29, 1);
+        Stars(6, 1);
         detail.show();
         Assert.True(mSandboxDetailController.isSandboxUnlocked());
         Assert.Equal(("5", "3"), (kills.text, clones.text));
