@@ -88,10 +88,9 @@ public class CapsuleTests : ShopSceneTest
 
     static CapsuleSlotController Slot(CapsuleDetailDialogController dialog)
     {
-        var go = new GameObject("Slot");
-        go.SetActive(false);
-        var slot = go.AddComponent<CapsuleSlotController>();
-        Set(slot, "capsuleDetail", dialog);
+        var slot = Make<CapsuleSlotController>(("capsuleDetail", dialog), ("capsuleContainer", new GameObject().AddComponent<RectTransform>()),
+            ("unlockTip", new GameObject()), ("timeText", new GameObject().AddComponent<Text>()), ("capsuleName", new GameObject().AddComponent<Text>()));
+        slot.gameObject.AddComponent<Animator>();
         return slot;
     }
 
@@ -107,12 +106,15 @@ public class CapsuleTests : ShopSceneTest
         slots.storeCapsule(capsule);
         Assert.Equal(CapsuleSlotState.IDLE, slots.getSlotState(0));
 
+        Frames(1);
         slot.clicked();
         dialog.unlockClicked();
+        Frames(1);
 
         Assert.Equal(CapsuleSlotState.OPENING, slots.getSlotState(0));
         var sent = LocalNotificationsManager.Sent.Last();
         Assert.Equal((2267, 5 * 3600), (sent.Id, sent.DelaySeconds));
+        Assert.Equal(("Silver", "4:59:59", 1), (((Text)Get(slot, "capsuleName")).text, ((Text)Get(slot, "timeText")).text, ((RectTransform)Get(slot, "capsuleContainer")).childCount));
         new PersistedProString("sltOpnT2m").setValue("" + DateTime.UtcNow.AddMinutes(-176).ToFileTimeUtc());
         var wallet = Wallet(20, 0);
         slot.clicked();

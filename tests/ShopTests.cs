@@ -176,7 +176,7 @@ public class ShopTests : ShopSceneTest
     }
 
     [Fact]
-    public void RatingOfferTierLastsFromFirstViewUntilExpiry()
+    public void RatingOfferShowsInTheShopAndEndsADayAfterFirstView()
     {
         StartGame();
         new PersistedValue(PersistedKey.SKIRMISH_RATING, 0).setValue(980);
@@ -187,10 +187,16 @@ public class ShopTests : ShopSceneTest
         Assert.Equal((4, 800, 5000, "specialoffer2"), (offer.Capsule.CapsuleId, offer.Coins, offer.Dna, offer.IAPName));
         Assert.True(offers.hasUnseenOffer());
         offers.offerSeen();
-        var seen = new PersistedProString("ofr63sen");
-        seen.setValue("" + DateTime.UtcNow.AddMinutes(-(23 * 60 + 53)).ToFileTimeUtc());
-        Assert.NotNull(offers.getCurrentOffer());
-        seen.setValue("" + DateTime.UtcNow.AddMinutes(-(23 * 60 + 55)).ToFileTimeUtc());
+        // first seen 2 s short of 23 h 54 min ago: opening the shop again does not extend it
+        new PersistedProString("ofr63sen").setValue("" + DateTime.UtcNow.AddMinutes(-(23 * 60 + 54)).AddSeconds(2).ToFileTimeUtc());
+        var shown = Build<SpecialOfferController>();
+        Frames(1);
+        string Text(string field) => ((Text)Get(shown, field)).text;
+        Assert.Equal(("one time value pack reward for reaching 1000 rating", "+800", "+5000", "\u2014"), (Text("offerText"), Text("coinCount"), Text("dnaCount"), Text("price")));
+        Assert.Matches("^offer ends in 0m [01]s$", Text("duration"));
+        Assert.Equal(1, ((RectTransform)Get(shown, "capsuleContainer")).childCount);
+        Assert.True(Headless.RunUntil(() => { System.Threading.Thread.Sleep(5); return !shown.gameObject.activeSelf; }, 2000));
+        Assert.True(((GameObject)Get(shown, "dailyOffers")).activeSelf);
         Assert.Null(offers.getCurrentOffer());
     }
 
