@@ -37,6 +37,13 @@ public class ViewTests : GameTest
 
     static T Field<T>(object target, string field) => (T)Get(target, field);
 
+    class RestoreRecorder : UnityEngine.Purchasing.IExtensionProvider, UnityEngine.Purchasing.IAppleExtensions
+    {
+        public int restores;
+        public T GetExtension<T>() where T : UnityEngine.Purchasing.IStoreExtension => (T)(object)this;
+        public void RestoreTransactions(Action<bool> callback) => restores++;
+    }
+
     [Fact]
     public void SettingsSavesSoundMusicVolumeAndNickname()
     {
@@ -64,6 +71,26 @@ public class ViewTests : GameTest
         Seconds(1);
         Assert.Equal("A very long nickna", PlayFabTitle.Find(PlayfabManager.Instance.getPlayfabId()).DisplayName);
         Assert.Equal("A very long nickna", Field<Text>(nick, "nickname").text);
+
+        // the four buttons of the settings view: support page, store restore, Facebook and Google links
+        var buttons = Object.FindObjectOfType<SettingsDialogController>().transform.Find("Android");
+        buttons.GetComponentInChildren<SupportButtonController>().clicked();
+        Assert.Equal("https://support.example/#support", Headless.OpenedUrls.Last());
+        var store = new RestoreRecorder();
+        IAPManager.Instance.OnInitialized(null, store);
+        buttons.GetComponentInChildren<RestorePurchasesButtonController>().clicked();
+        Assert.Equal(1, store.restores);
+        var facebook = buttons.GetComponentInChildren<FacebookLinkButtonController>();
+        Assert.Equal(FacebookManager.Instance.isLoggedIn() ? "Connected" : "disconnected", Field<Text>(facebook, "text").text);
+        facebook.linkAccount();
+        Seconds(1);
+        Assert.Contains(Field<Text>(Object.FindObjectOfType<ToastMessageManager>(), "message").text, new[] { "Facebook account connected", "Could not connect" });
+        var google = buttons.GetComponentInChildren<SocialButtonController>();
+        int tries = Field<int>(GPGSManager.Instance, "loginTries");
+        google.clicked();
+        Seconds(5);
+        Assert.Equal(tries + 1, Field<int>(GPGSManager.Instance, "loginTries"));
+        Assert.Equal(GPGSManager.Instance.isLoggedIn() ? "Connected" : "disconnected", Field<Text>(google, "text").text);
 
         Object.FindObjectOfType<SettingsDialogController>().hide();
         Frames(1);
