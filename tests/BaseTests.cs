@@ -10,7 +10,7 @@ public class BaseTests : ShopSceneTest
 
     // After a start past the prologue, the lobby scene (build index 5) as the scene places it: the base
     // navigator with its panels, each card template in its strip.
-    static BaseDetailNavigator Lobby()
+    internal static BaseDetailNavigator Lobby()
     {
         new PersistedValue(PersistedKey.LEVEL_STARS.setSuffix(6), 0).setValue(1);
         StartGame();

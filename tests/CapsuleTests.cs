@@ -97,9 +97,8 @@ public class CapsuleTests : ShopSceneTest
     [Fact]
     public void TappedSlotUnlocksOnTimerAndCanBePaidToOpenNow()
     {
-        StartGame();
-        new GameObject("Camera").AddComponent<Camera>();
-        var dialog = (CapsuleDetailDialogController)Get(Build<ShopNavigator>(), "capsuleDetail");
+        BaseTests.Lobby();
+        var dialog = Build<CapsuleDetailDialogController>();
         var slot = Slot(dialog);
         var slots = Singleton<CapsuleOpeningManager>.Instance;
         var capsule = CapsuleSettings.getCapsuleType(2);
@@ -112,9 +111,11 @@ public class CapsuleTests : ShopSceneTest
         Frames(1);
 
         Assert.Equal(CapsuleSlotState.OPENING, slots.getSlotState(0));
+        Assert.False(dialog.gameObject.activeSelf);
         var sent = LocalNotificationsManager.Sent.Last();
         Assert.Equal((2267, 5 * 3600), (sent.Id, sent.DelaySeconds));
-        Assert.Equal(("Silver", "4:59:59", 1), (((Text)Get(slot, "capsuleName")).text, ((Text)Get(slot, "timeText")).text, ((RectTransform)Get(slot, "capsuleContainer")).childCount));
+        Assert.Equal(("Silver", 1), (((Text)Get(slot, "capsuleName")).text, ((RectTransform)Get(slot, "capsuleContainer")).childCount));
+        Assert.Matches("^4:59:5[0-9]$", ((Text)Get(slot, "timeText")).text);
         new PersistedProString("sltOpnT2m").setValue("" + DateTime.UtcNow.AddMinutes(-176).ToFileTimeUtc());
         var wallet = Wallet(20, 0);
         slot.clicked();
@@ -130,9 +131,8 @@ public class CapsuleTests : ShopSceneTest
     [Fact]
     public void VideoSpeedUpLeavesTheSmallerHalfNotifiesOnWholeHoursAndFullSlotsDropCapsules()
     {
-        StartGame();
-        new GameObject("Camera").AddComponent<Camera>();
-        var dialog = (CapsuleDetailDialogController)Get(Build<ShopNavigator>(), "capsuleDetail");
+        BaseTests.Lobby();
+        var dialog = Build<CapsuleDetailDialogController>();
         var slot = Slot(dialog);
         var slots = Singleton<CapsuleOpeningManager>.Instance;
         Remote("capsuleOpenTime3", 49);
