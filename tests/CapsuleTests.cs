@@ -88,31 +88,34 @@ public class CapsuleTests : ShopSceneTest
 
     static CapsuleSlotController Slot(CapsuleDetailDialogController dialog)
     {
-        var go = new GameObject("Slot");
-        go.SetActive(false);
-        var slot = go.AddComponent<CapsuleSlotController>();
-        Set(slot, "capsuleDetail", dialog);
+        var slot = Make<CapsuleSlotController>(("capsuleDetail", dialog), ("capsuleContainer", new GameObject().AddComponent<RectTransform>()),
+            ("unlockTip", new GameObject()), ("timeText", new GameObject().AddComponent<Text>()), ("capsuleName", new GameObject().AddComponent<Text>()));
+        slot.gameObject.AddComponent<Animator>();
         return slot;
     }
 
     [Fact]
     public void TappedSlotUnlocksOnTimerAndCanBePaidToOpenNow()
     {
-        StartGame();
-        new GameObject("Camera").AddComponent<Camera>();
-        var dialog = (CapsuleDetailDialogController)Get(Build<ShopNavigator>(), "capsuleDetail");
+        BaseTests.Lobby();
+        var dialog = Build<CapsuleDetailDialogController>();
         var slot = Slot(dialog);
         var slots = Singleton<CapsuleOpeningManager>.Instance;
         var capsule = CapsuleSettings.getCapsuleType(2);
         slots.storeCapsule(capsule);
         Assert.Equal(CapsuleSlotState.IDLE, slots.getSlotState(0));
 
+        Frames(1);
         slot.clicked();
         dialog.unlockClicked();
+        Frames(1);
 
         Assert.Equal(CapsuleSlotState.OPENING, slots.getSlotState(0));
+        Assert.False(dialog.gameObject.activeSelf);
         var sent = LocalNotificationsManager.Sent.Last();
         Assert.Equal((2267, 5 * 3600), (sent.Id, sent.DelaySeconds));
+        Assert.Equal(("Silver", 1), (((Text)Get(slot, "capsuleName")).text, ((RectTransform)Get(slot, "capsuleContainer")).childCount));
+        Assert.Matches("^4:59:5[0-9]$", ((Text)Get(slot, "timeText")).text);
         new PersistedProString("sltOpnT2m").setValue("" + DateTime.UtcNow.AddMinutes(-176).ToFileTimeUtc());
         var wallet = Wallet(20, 0);
         slot.clicked();
@@ -128,9 +131,8 @@ public class CapsuleTests : ShopSceneTest
     [Fact]
     public void VideoSpeedUpLeavesTheSmallerHalfNotifiesOnWholeHoursAndFullSlotsDropCapsules()
     {
-        StartGame();
-        new GameObject("Camera").AddComponent<Camera>();
-        var dialog = (CapsuleDetailDialogController)Get(Build<ShopNavigator>(), "capsuleDetail");
+        BaseTests.Lobby();
+        var dialog = Build<CapsuleDetailDialogController>();
         var slot = Slot(dialog);
         var slots = Singleton<CapsuleOpeningManager>.Instance;
         Remote("capsuleOpenTime3", 49);
