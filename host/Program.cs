@@ -19,7 +19,8 @@ static class Program
             if (!loggedIn && PlayfabManager.Instance.isLoggedIn())
             {
                 loggedIn = true;
-                Console.WriteLine("logged in with device id " + deviceId.getValue() + ", account " + PlayfabManager.Instance.getPlayfabId());
+                Console.WriteLine("logged in to account " + PlayfabManager.Instance.getPlayfabId() + ", device id " + deviceId.getValue()
+                    + ", Google player " + (GPGSManager.Instance.isLoggedIn() ? Social.localUser.id : "none"));
             }
             return SetupController.loaded || SceneManager.GetActiveScene().buildIndex == 6;
         }, 60 * 60);
@@ -27,6 +28,9 @@ static class Program
         Console.WriteLine("prologue played: " + UserProgressManager.Instance.IsMissionCompleted(LevelsProgressManager.MissionIndex.Prolog));
         Console.WriteLine("nickname: " + PlayfabManager.Instance.getNickname());
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().buildIndex);
+        var money = MonetizationController.Instance;
+        Console.WriteLine("free coins: referral link " + ReferralManager.Instance.hasInvitationLink() + ", survey " + money.hasSurvey() + " paying "
+            + money.getReward() + ", video " + money.hasRewardedVideoShop() + " paying " + RemoteConfigManager.Instance.getVideoReward());
         Console.WriteLine(ended ? "setup ended" : "setup did not end within the frame limit");
         Headless.Quit();
         return ended ? 0 : 1;

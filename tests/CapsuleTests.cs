@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MobileLocalNotifications;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -128,35 +127,27 @@ public class CapsuleTests : ShopSceneTest
     [Fact]
     public void VideoSpeedUpLeavesTheSmallerHalfNotifiesOnWholeHoursAndFullSlotsDropCapsules()
     {
+        RemoteValues("{\"showVideoCapsuleUnlock\": true, \"capsuleOpenTime3\": 49}");
         StartGame();
         new GameObject("Camera").AddComponent<Camera>();
         var dialog = (CapsuleDetailDialogController)Get(Build<ShopNavigator>(), "capsuleDetail");
         var slot = Slot(dialog);
         var slots = Singleton<CapsuleOpeningManager>.Instance;
-        Remote("capsuleOpenTime3", 49);
-        try
-        {
-            var capsule = CapsuleSettings.getCapsuleType(3);
-            for (int i = 0; i < 3; i++) slots.storeCapsule(capsule);
-            slots.storeCapsule(CapsuleSettings.getCapsuleType(5));
-            Assert.Equal(new[] { 3, 3, 3 }, Enumerable.Range(0, 3).Select(i => slots.getStoredCapsule(i).CapsuleId));
+        var capsule = CapsuleSettings.getCapsuleType(3);
+        for (int i = 0; i < 3; i++) slots.storeCapsule(capsule);
+        slots.storeCapsule(CapsuleSettings.getCapsuleType(5));
+        Assert.Equal(new[] { 3, 3, 3 }, Enumerable.Range(0, 3).Select(i => slots.getStoredCapsule(i).CapsuleId));
 
-            slot.clicked();
-            dialog.unlockFasterClicked();
-            var ad = RewardBasedVideoAd.Instance;
-            ((EventHandler<Reward>)Get(ad, "OnAdRewarded")).Invoke(ad, new Reward());
-            Frames(1);
+        slot.clicked();
+        Assert.True(((GameObject)Get(dialog, "unlockButtonVideo")).activeSelf);
+        dialog.unlockFasterClicked();
+        Frames(2);
 
-            Assert.InRange(slots.getTimespanToOpen().TotalHours, 23.99, 24);
-            Assert.Equal(24 * 3600, LocalNotificationsManager.Sent.Last().DelaySeconds);
-            new PersistedProString("sltOpnT2m").setValue("" + DateTime.UtcNow.AddHours(-49).AddSeconds(-1).ToFileTimeUtc());
-            Assert.Equal(CapsuleSlotState.OPENED, slots.getSlotState(0));
-            slot.clicked();
-            Assert.Equal(CapsuleSlotState.EMPTY, slots.getSlotState(0));
-        }
-        finally
-        {
-            Remote("capsuleOpenTime3", 0);
-        }
+        Assert.InRange(slots.getTimespanToOpen().TotalHours, 23.99, 24);
+        Assert.Equal(24 * 3600, LocalNotificationsManager.Sent.Last().DelaySeconds);
+        new PersistedProString("sltOpnT2m").setValue("" + DateTime.UtcNow.AddHours(-49).AddSeconds(-1).ToFileTimeUtc());
+        Assert.Equal(CapsuleSlotState.OPENED, slots.getSlotState(0));
+        slot.clicked();
+        Assert.Equal(CapsuleSlotState.EMPTY, slots.getSlotState(0));
     }
 }

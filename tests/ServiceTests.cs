@@ -2,7 +2,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Firebase.Analytics;
-using Firebase.RemoteConfig;
 using PlayFab;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -90,9 +89,11 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void ProgressSavedToPlayFabIsRecoveredIntoWipedPrefs()
+    public void ProgressSavedToTheCloudComesBackOnANewInstallSignedInToTheSameGoogleAccount()
     {
         StartGame();
+        string account = PlayfabManager.Instance.getPlayfabId();
+        SetPersisted(PersistedKey.LEVEL_STARS.setSuffix(6), 1);
         SetPersisted(PersistedKey.COINS, 120);
         SetPersisted(PersistedKey.LEVEL_STARS.setSuffix(7), 2);
         SetPersisted(PersistedKey.LEVEL_STARS.setSuffix(8), 3);
@@ -102,8 +103,10 @@ public class ServiceTests : GameTest
         Assert.True(Headless.RunUntil(() => Me().Data.ContainsKey(SAVE_ID), 600));
 
         PlayerPrefs.DeleteAll();
-        GameSavingManager.Instance.doRecover();
-        Seconds(2);
+        Restart();
+        StartGame();
+        Assert.Equal(account, PlayfabManager.Instance.getPlayfabId());
+        Assert.True(SetupController.loaded);
         Assert.Equal(120, CurrencyManager.Instance.GetCurrentCoins());
         Assert.Equal(2, LevelsProgressManager.getStarsAchieved(7));
         Assert.True(PlayerPrefs.GetInt("savnuto") == 1);
@@ -139,7 +142,7 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void StarsAndRatingReachPlayFabStatistics()
+    public void StarsAndRatingReachPlayFabStatisticsAndAFirstUpgradeItsAchievement()
     {
         StartGame();
         Assert.True(Headless.RunUntil(() => Me().Statistics.ContainsKey("Skirmish score"), 600));
@@ -148,21 +151,19 @@ public class ServiceTests : GameTest
         LevelsProgressManager.trackLevelCompleted(7, 3, 60f);
         Frames(2);
         Assert.Equal(3, Me().Statistics["Stars achieved"]);
+        UserProgressManager.Instance.upgradeUnit(1);
+        Assert.Contains(("YOUR_ACHIEVEMENT_ID_FIRST_UNIT_UPGRADED", 100.0), Social.Reported);
     }
 
     [Fact]
-    public void RemoteDefaultsApplyAndGameEventsReachAnalytics()
+    public void RemoteDefaultsThenFileValuesApplyAndGameEventsReachAnalytics()
     {
         var remote = RemoteConfigManager.Instance;
         Assert.Equal(30, remote.getVideoReward());
         Assert.Equal(0, remote.getCapsulePrice(3));
+        RemoteValues("{\"capsulePrice3\": 40}");
         StartGame();
-        Assert.True(Headless.RunUntil(() => AnalyticsManager.Instance.isFirebaseReady(), 600));
-        Frames(2);
-        FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object> { { "capsulePrice3", 40 } });
-        int price = remote.getCapsulePrice(3);
-        FirebaseRemoteConfig.SetDefaults(new Dictionary<string, object> { { "capsulePrice3", 0 } });
-        Assert.Equal(40, price);
+        Assert.Equal(40, remote.getCapsulePrice(3));
         Assert.Equal(150, remote.getReferralReward());
 
         LevelsProgressManager.trackLevelCompleted(7, 4, 60f);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Firebase.RemoteConfig;
-using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -217,24 +216,37 @@ public class ShopTests : ShopSceneTest
     }
 
     [Fact]
-    public void SurveyAndVideoRewardCoins()
+    public void FreeCoinsOfferReferralShareSurveyAndVideoThatPay()
     {
+        RemoteValues("{\"showVideo\": true}");
         StartGame();
         new GameObject("Canvas", typeof(RectTransform));
         var wallet = Wallet(0, 0);
-        var money = Singleton<MonetizationController>.Instance;
-        money.surveyReceived("x,20");
-        Assert.Equal(70, money.getReward());
-        money.surveyCompleted("x,20");
+        // The coins module as the shop scene holds it, under the scrolled content.
+        var module = new GameObject("Coins", typeof(RectTransform));
+        module.SetActive(false);
+        module.transform.SetParent(new GameObject("Content", typeof(RectTransform)).transform);
+        var shop = module.AddComponent<ShopCoinsModuleController>();
+        foreach (var card in new[] { "videoCard", "fbShareCard", "surveyCard", "referralCard", "blank1", "blank2" }) Set(shop, card, new GameObject(card));
+        foreach (var text in new[] { "surveyReward", "videoReward", "referralReward" }) Set(shop, text, Make<Text>());
+        module.SetActive(true);
+        Frames(1);
+        bool Shown(string card) => ((GameObject)Get(shop, card)).activeSelf;
+        Assert.True(Shown("referralCard") && Shown("surveyCard") && !Shown("videoCard"));
+        Assert.Equal("+70", ((Text)Get(shop, "surveyReward")).text);
+        Make<ReferralDialogController>(("rewardText", Make<Text>())).referralClicked();
+        Assert.Contains(Firebase.Analytics.FirebaseAnalytics.LoggedEvents, e => e.Name == "playerReferral");
+
+        shop.showSurvey();
+        Frames(2);
         Assert.Equal(70, wallet.GetCurrentCoins());
+        Assert.True(Shown("videoCard") && !Shown("surveyCard"));
+        shop.showVideo();
+        Frames(2);
+        Assert.Equal(100, wallet.GetCurrentCoins());
+        var money = Singleton<MonetizationController>.Instance;
         money.surveyReceived("x,5");
         Assert.Equal(50, money.getReward());
-
-        Build<ShopCoinsModuleController>().showVideo();
-        var ad = RewardBasedVideoAd.Instance;
-        ((EventHandler<Reward>)Get(ad, "OnAdRewarded")).Invoke(ad, new Reward());
-        Frames(1);
-        Assert.Equal(100, wallet.GetCurrentCoins());
     }
 
     [Fact]

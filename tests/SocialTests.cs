@@ -2,8 +2,10 @@
 using System;
 using System.Linq;
 using Firebase.DynamicLinks;
+using GooglePlayGames;
 using PlayFab;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class SocialTests : GameTest
@@ -110,19 +112,31 @@ public class SocialTests : GameTest
     }
 
     [Fact]
-    public void FacebookAndGoogleLinkingAnswerNoConnection()
+    public void LinkingGoogleThenFacebookFromTheSettingsButtonsShowsConnected()
     {
+        PlayGamesPlatform.LocalPlayerId = null;
         StartGame();
-        AccountManager.FacebookLinkResult? facebook = null, direct = null;
-        AccountManager.AccountLinkResult? google = null;
-        AccountManager.Instance.linkFacebookAccount(r => facebook = r);
-        AccountManager.Instance.linkSocial(r => google = r);
-        PlayfabManager.Instance.linkFacebookToAccount("token", r => direct = r);
-        Assert.True(Headless.RunUntil(() => facebook != null && google != null && direct != null, 600));
-        Assert.Equal(AccountManager.FacebookLinkResult.NO_CONNECTION, facebook);
-        Assert.Equal(AccountManager.FacebookLinkResult.NO_CONNECTION, direct);
-        Assert.Equal(AccountManager.AccountLinkResult.NO_CONNECTION, google);
-        Assert.True(PlayfabManager.Instance.isLoggedIn());
-        Assert.Single(PlayFabTitle.Accounts);
+        Assert.Null(Me().GooglePlayerId);
+        string deviceId = Me().CustomIds[0];
+        Text google = Make<Text>(), facebook = Make<Text>();
+        var googleButton = Make<Image>().gameObject.AddComponent<SocialButtonController>();
+        var facebookButton = Make<Image>().gameObject.AddComponent<FacebookLinkButtonController>();
+        Set(googleButton, "text", google);
+        Set(facebookButton, "text", facebook);
+        Frames(1);
+        Assert.Equal(("disconnected", "disconnected"), (google.text, facebook.text));
+
+        PlayGamesPlatform.LocalPlayerId = "g-linked";
+        googleButton.clicked();
+        Assert.True(Headless.RunUntil(() => google.text == "Connected", 600));
+        facebookButton.linkAccount();
+        Assert.True(Headless.RunUntil(() => facebook.text == "Connected", 600));
+        Assert.Equal("g-linked", Me().GooglePlayerId);
+        Assert.Contains(deviceId, Me().CustomIds);
+        Assert.NotNull(Me().FacebookId);
+        AccountManager.FacebookLinkResult? refused = null;
+        PlayfabManager.Instance.linkFacebookToAccount("token", r => refused = r);
+        Frames(2);
+        Assert.Equal(AccountManager.FacebookLinkResult.NO_CONNECTION, refused);
     }
 }

@@ -7,31 +7,21 @@ using Xunit;
 
 public class StartTests : GameTest
 {
-    // A new process: prefs and the PlayFab title come back from their files, statics start over.
-    static void Restart()
-    {
-        PlayerPrefs.Save();
-        PlayFabTitle.Save();
-        Headless.Reset();
-        PlayFabTitle.Reset();
-        SetStatic(typeof(Starter), "started", false);
-        SetupController.loaded = false;
-        MainMenuNavigator.banned = false;
-    }
-
     static void SetStars(int level, int stars)
     {
         new PersistedValue(PersistedKey.LEVEL_STARS.setSuffix(level), 0).setValue(stars);
     }
 
     [Fact]
-    public void FirstStartLogsInWithNewDeviceIdAndLoadsPrologue()
+    public void FirstStartLogsInThroughGoogleLinksNewDeviceIdAndLoadsPrologue()
     {
         StartGame();
         string id = new PersistedProString("akountdevajsid").getValue();
         Assert.StartsWith("a", id);
         foreach (char c in "@#&$") Assert.Contains(c, id);
-        Assert.Equal(id, Assert.Single(PlayFabTitle.Accounts).Value.CustomIds[0]);
+        var account = Assert.Single(PlayFabTitle.Accounts).Value;
+        Assert.Equal(GooglePlayGames.PlayGamesPlatform.LocalPlayerId, account.GooglePlayerId);
+        Assert.Equal(id, account.CustomIds[0]);
         Assert.True(PlayfabManager.Instance.isLoggedIn());
         Assert.Equal(1, Persisted(PersistedKey.GAME_START_COUNT));
         Assert.Equal(6, SceneManager.GetActiveScene().buildIndex);
@@ -52,6 +42,13 @@ public class StartTests : GameTest
         Assert.False(PlayfabManager.Instance.isLoggedIn());
         Assert.Equal(0, Persisted(PersistedKey.GAME_START_COUNT));
         Assert.Null(new PersistedProString("akountdevajsid").getValue());
+        // With no device id left, the Google account signs in and brings the ban back.
+        Restart();
+        new GameObject("Starter").AddComponent<Starter>();
+        new GameObject("SetupController").AddComponent<SetupController>();
+        Seconds(5);
+        Assert.True(MainMenuNavigator.banned);
+        Assert.Single(PlayFabTitle.Accounts);
     }
 
     [Fact]

@@ -1,7 +1,10 @@
-// Stand-in for the Facebook SDK (Facebook.Unity): init succeeds, nobody is ever logged in,
-// login, share and invite come back cancelled, and Graph API calls answer "not available".
+// Stand-in for the Facebook SDK (Facebook.Unity): init succeeds; login signs in the device's one
+// local user (an id named after this machine) with an access token computed for it, which the PlayFab
+// stand-in checks; a share completes without a post id, invites complete; Graph API calls answer "not available".
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -15,7 +18,7 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
-        public string TokenString { get; private set; }
+        public string TokenString { get; internal set; }
     }
 
     public interface IResult
@@ -47,7 +50,7 @@ namespace Facebook.Unity
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
-        public AccessToken AccessToken { get { return null; } }
+        public AccessToken AccessToken { get; set; }
         public Texture2D Texture { get { return null; } }
         public string PostId { get { return null; } }
     }
@@ -55,7 +58,10 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
-        public static bool IsLoggedIn { get { return false; } }
+        private static readonly string userId = "fb-" + Environment.MachineName;
+        private static string token;
+
+        public static bool IsLoggedIn { get { return token != null; } }
         public static string ClientToken { get { return string.Empty; } }
 
         public static void Init()
@@ -69,11 +75,19 @@ namespace Facebook.Unity
 
         public static void LogOut()
         {
+            token = null;
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            answer(callback, new FacebookResult { Cancelled = true });
+            token = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(userId + ":" + string.Join(",", permissions))));
+            answer(callback, new FacebookResult { AccessToken = new AccessToken { TokenString = token } });
+        }
+
+        /// <summary>The user a token was issued to, while it is valid (as Facebook answers PlayFab).</summary>
+        internal static string UserOfToken(string accessToken)
+        {
+            return accessToken != null && accessToken == token ? userId : null;
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
@@ -83,7 +97,7 @@ namespace Facebook.Unity
 
         public static void ShareLink(Uri contentURL, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
         {
-            answer(callback, new FacebookResult { Cancelled = true });
+            answer(callback, new FacebookResult());
         }
 
         internal static void answer<T>(FacebookDelegate<T> callback, T result) where T : IResult
@@ -96,7 +110,7 @@ namespace Facebook.Unity
         {
             public static void AppInvite(Uri appLinkUrl, Uri previewImageUrl = null, FacebookDelegate<IAppInviteResult> callback = null)
             {
-                answer(callback, new FacebookResult { Cancelled = true });
+                answer(callback, new FacebookResult());
             }
         }
     }

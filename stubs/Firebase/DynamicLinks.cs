@@ -1,6 +1,9 @@
 // Stand-in for Firebase Dynamic Links (Firebase.DynamicLinks): no link ever arrives
-// (DynamicLinkReceived is never raised here; tests may call Receive) and shortening fails.
+// (DynamicLinkReceived is never raised here; tests may call Receive); a long link is shortened to its
+// domain and a code computed from the whole long link.
 using System;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace Firebase.DynamicLinks
@@ -73,7 +76,8 @@ namespace Firebase.DynamicLinks
 
         public static Task<ShortDynamicLink> GetShortLinkAsync(Uri longDynamicLink)
         {
-            return Task.FromException<ShortDynamicLink>(new InvalidOperationException("Dynamic Links are not available here"));
+            string code = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(longDynamicLink.ToString())), 0, 6);
+            return Task.FromResult(new ShortDynamicLink { Url = new Uri(longDynamicLink.GetLeftPart(UriPartial.Authority) + "/" + code) });
         }
 
         public static void Receive(Uri url)

@@ -1,8 +1,12 @@
-// Stand-in for Firebase Remote Config (Firebase.RemoteConfig): there is no server, so a fetch
-// completes at once and fails, and every value comes from the defaults set (a test may add more).
+// Stand-in for Firebase Remote Config (Firebase.RemoteConfig): there is no server; a fetch reads the
+// values of RemoteConfig.json in the data folder (a JSON object, key to value) and succeeds, or fails
+// when there is no such file. ActivateFetched makes the fetched values current; other keys answer the
+// defaults set (a test may add more).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
 
 namespace Firebase.RemoteConfig
 {
@@ -40,6 +44,19 @@ namespace Firebase.RemoteConfig
     public static class FirebaseRemoteConfig
     {
         private static readonly Dictionary<string, object> defaults = new Dictionary<string, object>();
+        private static Dictionary<string, object> fetched;
+        private static Dictionary<string, object> active = new Dictionary<string, object>();
+
+        public static string FilePath
+        {
+            get { return Path.Combine(UnityEngine.Application.persistentDataPath, "RemoteConfig.json"); }
+        }
+
+        public static void Reset()
+        {
+            fetched = null;
+            active.Clear();
+        }
 
         public static ConfigInfo Info { get; } = new ConfigInfo { LastFetchStatus = LastFetchStatus.Pending };
 
@@ -51,20 +68,24 @@ namespace Firebase.RemoteConfig
 
         public static Task FetchAsync(TimeSpan cacheExpiration)
         {
-            Info.LastFetchStatus = LastFetchStatus.Failure;
+            fetched = File.Exists(FilePath) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(FilePath)) : null;
+            Info.LastFetchStatus = fetched != null ? LastFetchStatus.Success : LastFetchStatus.Failure;
             Info.LastFetchFailureReason = FetchFailureReason.Error;
             return Task.CompletedTask;
         }
 
         public static bool ActivateFetched()
         {
-            return false;
+            if (fetched == null) return false;
+            active = fetched;
+            fetched = null;
+            return true;
         }
 
         public static ConfigValue GetValue(string key)
         {
             object value;
-            defaults.TryGetValue(key, out value);
+            if (!active.TryGetValue(key, out value)) defaults.TryGetValue(key, out value);
             return new ConfigValue(value);
         }
     }

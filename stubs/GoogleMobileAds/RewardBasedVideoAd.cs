@@ -1,5 +1,5 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): no ad is ever loaded; each LoadAd answers
-// OnAdFailedToLoad (no fill) on the next frame, and OnAdRewarded is never raised.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): a rewarded video loads on the next frame
+// (OnAdLoaded); shown, it plays nothing and on the next frame raises OnAdRewarded, then OnAdClosed.
 using System;
 using UnityEngine;
 
@@ -27,32 +27,39 @@ namespace GoogleMobileAds.Api
     {
     }
 
-    public class AdFailedToLoadEventArgs : EventArgs
-    {
-        public string Message { get; set; }
-    }
-
     public class RewardBasedVideoAd
     {
         public static RewardBasedVideoAd Instance { get; } = new RewardBasedVideoAd();
 
+        private bool loaded;
+
         public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
         public event EventHandler<Reward> OnAdRewarded;
         public event EventHandler<EventArgs> OnAdClosed;
 
         public void LoadAd(AdRequest request, string adUnitId)
         {
-            Headless.Post(() => OnAdFailedToLoad?.Invoke(this, new AdFailedToLoadEventArgs { Message = "No fill" }));
+            Headless.Post(() =>
+            {
+                loaded = true;
+                OnAdLoaded?.Invoke(this, EventArgs.Empty);
+            });
         }
 
         public bool IsLoaded()
         {
-            return false;
+            return loaded;
         }
 
         public void Show()
         {
+            if (!loaded) return;
+            loaded = false;
+            Headless.Post(() =>
+            {
+                OnAdRewarded?.Invoke(this, new Reward());
+                OnAdClosed?.Invoke(this, EventArgs.Empty);
+            });
         }
     }
 }

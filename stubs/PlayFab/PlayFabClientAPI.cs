@@ -1,4 +1,5 @@
 // Stand-in for the PlayFab client API: answers from the in-memory title (PlayFabTitle); callbacks come on the next frame.
+// Google and Facebook sign-ins are checked with their stand-ins (the player of a server auth code, the user of a token).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -85,7 +86,15 @@ namespace PlayFab
 
         public static void LoginWithGoogleAccount(LoginWithGoogleAccountRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            unavailable(resultCallback, errorCallback);
+            send(() =>
+            {
+                string player = GooglePlayGames.PlayGamesPlatform.PlayerOfAuthCode(request.ServerAuthCode);
+                if (player == null) throw new Failure(PlayFabErrorCode.InvalidPartnerResponse, "Invalid Google server auth code");
+                PlayFabAccount account = PlayFabTitle.Accounts.Values.FirstOrDefault(a => a.GooglePlayerId == player);
+                if (account != null) return login(account, false);
+                if (request.CreateAccount != true) throw new Failure(PlayFabErrorCode.AccountNotFound, "User not found");
+                return login(PlayFabTitle.Create(null, player), true);
+            }, resultCallback, errorCallback);
         }
 
         public static void LoginWithEmailAddress(LoginWithEmailAddressRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -105,7 +114,21 @@ namespace PlayFab
 
         public static void LinkFacebookAccount(LinkFacebookAccountRequest request, Action<LinkFacebookAccountResult> resultCallback, Action<PlayFabError> errorCallback)
         {
-            unavailable(resultCallback, errorCallback);
+            send(() =>
+            {
+                PlayFabAccount account = me();
+                string facebookId = Facebook.Unity.FB.UserOfToken(request.AccessToken);
+                if (facebookId == null) throw new Failure(PlayFabErrorCode.InvalidPartnerResponse, "Invalid Facebook access token");
+                PlayFabAccount holder = PlayFabTitle.Accounts.Values.FirstOrDefault(a => a.FacebookId == facebookId);
+                if (holder != null && holder != account)
+                {
+                    if (request.ForceLink != true) throw new Failure(PlayFabErrorCode.LinkedIdentifierAlreadyClaimed, "Facebook account is linked to another account");
+                    holder.FacebookId = null;
+                }
+                account.FacebookId = facebookId;
+                PlayFabTitle.Save();
+                return new LinkFacebookAccountResult();
+            }, resultCallback, errorCallback);
         }
 
         public static void LinkCustomID(LinkCustomIDRequest request, Action<LinkCustomIDResult> resultCallback, Action<PlayFabError> errorCallback)
@@ -196,7 +219,8 @@ namespace PlayFab
                 foreach (string id in me().Friends)
                 {
                     PlayFabAccount friend = PlayFabTitle.Find(id);
-                    if (friend != null) friends.Add(new FriendInfo { FriendPlayFabId = friend.PlayFabId, TitleDisplayName = friend.DisplayName });
+                    if (friend != null) friends.Add(new FriendInfo { FriendPlayFabId = friend.PlayFabId, TitleDisplayName = friend.DisplayName,
+                        FacebookInfo = friend.FacebookId == null ? null : new UserFacebookInfo { FacebookId = friend.FacebookId } });
                 }
                 return new GetFriendsListResult { Friends = friends };
             }, resultCallback, errorCallback);

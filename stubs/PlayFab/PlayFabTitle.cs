@@ -22,6 +22,8 @@ namespace PlayFab
 
         public string PlayFabId;
         public List<string> CustomIds = new List<string>();
+        public string GooglePlayerId;
+        public string FacebookId;
         public DateTime Created;
         public DateTime LastOnline;
         public string DisplayName;
@@ -94,11 +96,12 @@ namespace PlayFab
             return null;
         }
 
-        public static PlayFabAccount Create(string customId)
+        public static PlayFabAccount Create(string customId, string googlePlayerId = null)
         {
             PlayFabAccount account = new PlayFabAccount();
-            account.PlayFabId = Hash(customId);
-            account.CustomIds.Add(customId);
+            account.PlayFabId = Hash(customId ?? "google" + googlePlayerId);
+            if (customId != null) account.CustomIds.Add(customId);
+            account.GooglePlayerId = googlePlayerId;
             account.Created = DateTime.UtcNow;
             account.LastOnline = account.Created;
             Accounts[account.PlayFabId] = account;

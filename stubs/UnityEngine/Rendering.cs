@@ -225,11 +225,14 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { }
 
         public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) { return default(T); }
+        public T Call<T>(string methodName, params object[] args) { return answer<T>(methodName); }
         public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) { return default(T); }
-        public T GetStatic<T>(string fieldName) { return default(T); }
+        public T CallStatic<T>(string methodName, params object[] args) { return answer<T>(methodName); }
+        public T GetStatic<T>(string fieldName) { return answer<T>(fieldName); }
         public void Dispose() { }
+
+        // A Java object answer is a new object standing for it, so calls on it run; other answers are default.
+        static T answer<T>(string name) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T); }
     }
 
     public class AndroidJavaClass : AndroidJavaObject
