@@ -1,4 +1,4 @@
-// J26 friends and invitations, J27 referral programme, J28 account linking.
+// J26 friends and invitations, J27 referral programme (J28 account linking: ViewTests).
 using System;
 using System.Linq;
 using Firebase.DynamicLinks;
@@ -107,22 +107,5 @@ public class SocialTests : GameTest
         Seconds(16);
         Assert.Equal(1, inviter.ReferredCount);
         Assert.Equal(inviter.PlayFabId, Me().ReferredBy);
-    }
-
-    [Fact]
-    public void FacebookAndGoogleLinkingAnswerNoConnection()
-    {
-        StartGame();
-        AccountManager.FacebookLinkResult? facebook = null, direct = null;
-        AccountManager.AccountLinkResult? google = null;
-        AccountManager.Instance.linkFacebookAccount(r => facebook = r);
-        AccountManager.Instance.linkSocial(r => google = r);
-        PlayfabManager.Instance.linkFacebookToAccount("token", r => direct = r);
-        Assert.True(Headless.RunUntil(() => facebook != null && google != null && direct != null, 600));
-        Assert.Equal(AccountManager.FacebookLinkResult.NO_CONNECTION, facebook);
-        Assert.Equal(AccountManager.FacebookLinkResult.NO_CONNECTION, direct);
-        Assert.Equal(AccountManager.AccountLinkResult.NO_CONNECTION, google);
-        Assert.True(PlayfabManager.Instance.isLoggedIn());
-        Assert.Single(PlayFabTitle.Accounts);
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Linq;
 using PlayFab;
+using GooglePlayGames;
 using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.UI;
@@ -45,9 +46,12 @@ public class ViewTests : GameTest
     }
 
     [Fact]
-    public void SettingsSavesSoundMusicVolumeAndNickname()
+    public void SettingsSavesSoundMusicVolumeAndNicknameAndLinksGoogleThenFacebook()
     {
+        PlayGamesPlatform.LocalPlayerId = null;
         var nav = Menu();
+        var me = PlayFabTitle.Find(PlayfabManager.Instance.getPlayfabId());
+        Assert.Null(me.GooglePlayerId);
         nav.getTopBar().settingsPressed();
         Frames(2);
         var sound = Object.FindObjectOfType<SoundToggleManager>();
@@ -80,17 +84,21 @@ public class ViewTests : GameTest
         IAPManager.Instance.OnInitialized(null, store);
         buttons.GetComponentInChildren<RestorePurchasesButtonController>().clicked();
         Assert.Equal(1, store.restores);
+        Text google = Field<Text>(buttons.GetComponentInChildren<SocialButtonController>(), "text");
         var facebook = buttons.GetComponentInChildren<FacebookLinkButtonController>();
-        Assert.Equal(FacebookManager.Instance.isLoggedIn() ? "Connected" : "disconnected", Field<Text>(facebook, "text").text);
+        Assert.Equal(("disconnected", "disconnected"), (google.text, Field<Text>(facebook, "text").text));
+        PlayGamesPlatform.LocalPlayerId = "g-linked";
+        buttons.GetComponentInChildren<SocialButtonController>().clicked();
+        Assert.True(Headless.RunUntil(() => google.text == "Connected", 600));
         facebook.linkAccount();
-        Seconds(1);
-        Assert.Contains(Field<Text>(Object.FindObjectOfType<ToastMessageManager>(), "message").text, new[] { "Facebook account connected", "Could not connect" });
-        var google = buttons.GetComponentInChildren<SocialButtonController>();
-        int tries = Field<int>(GPGSManager.Instance, "loginTries");
-        google.clicked();
-        Seconds(5);
-        Assert.Equal(tries + 1, Field<int>(GPGSManager.Instance, "loginTries"));
-        Assert.Equal(GPGSManager.Instance.isLoggedIn() ? "Connected" : "disconnected", Field<Text>(google, "text").text);
+        Assert.True(Headless.RunUntil(() => Field<Text>(facebook, "text").text == "Connected", 600));
+        me = PlayFabTitle.Find(PlayfabManager.Instance.getPlayfabId());
+        Assert.Equal("g-linked", me.GooglePlayerId);
+        Assert.NotNull(me.FacebookId);
+        AccountManager.FacebookLinkResult? refused = null;
+        PlayfabManager.Instance.linkFacebookToAccount("token", r => refused = r);
+        Frames(2);
+        Assert.Equal(AccountManager.FacebookLinkResult.NO_CONNECTION, refused);
 
         Object.FindObjectOfType<SettingsDialogController>().hide();
         Frames(1);
