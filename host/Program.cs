@@ -28,9 +28,6 @@ static class Program
         Console.WriteLine("prologue played: " + UserProgressManager.Instance.IsMissionCompleted(LevelsProgressManager.MissionIndex.Prolog));
         Console.WriteLine("nickname: " + PlayfabManager.Instance.getNickname());
         Console.WriteLine("scene: " + SceneManager.GetActiveScene().buildIndex);
-        var money = MonetizationController.Instance;
-        Console.WriteLine("free coins: referral link " + ReferralManager.Instance.hasInvitationLink() + ", survey " + money.hasSurvey() + " paying "
-            + money.getReward() + ", video " + money.hasRewardedVideoShop() + " paying " + RemoteConfigManager.Instance.getVideoReward());
         Console.WriteLine(ended ? "setup ended" : "setup did not end within the frame limit");
         Headless.Quit();
         return ended ? 0 : 1;
