@@ -8,22 +8,16 @@ using Xunit;
 public class MissionTests : GameTest
 {
     Text starsLabel, failedReason;
+    Transform cards;
 
     public MissionTests()
     {
-        SceneManager.SceneBuilder = null;
         MissionsSelectNavigator.selectedLevel = 0;
         MainGameController.instance = null;
         mNetworkBehaviour.OFFLINE_MODE = true;
     }
 
     static T Ui<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
-
-    static GameObject Kept(GameObject go)
-    {
-        Object.DontDestroyOnLoad(go);
-        return go;
-    }
 
     static void Stars(int buildIndex, int stars) => new PersistedValue(PersistedKey.LEVEL_STARS.setSuffix(buildIndex), 0).setValue(stars);
 
@@ -33,12 +27,13 @@ public class MissionTests : GameTest
         Frames(1);
     }
 
-    // What a mission scene (build index 7) holds for the round logic: camera, preview icon, spawn machine,
-    // clone counter, HUD and the game controller with its mission controllers.
+    // What a mission scene (build index 7) holds: camera, preview icon, spawn machine, clone counter, HUD with
+    // coin counter and unit cards, two enemies (x 8 and 12), a killzone left of the spawn place (x 0), and the
+    // game controller with its mission controllers.
     void MissionScene()
     {
-        Make<Camera>().gameObject.AddComponent<CameraController>();
-        Make<LevelPreviewController>(("levelPreviewCoordinates", new float[] { 0 }));
+        Make<CameraController>(new[] { typeof(Camera) }, ("rightBound", 100f));
+        Make<LevelPreviewController>(("levelPreviewCoordinates", new float[] { 0, 30 }));
         Make<SpawnMachineController>(("spawnPlace", new GameObject()), ("inventorAnimator", Ui<Animator>())).gameObject.AddComponent<Animator>();
         starsLabel = Ui<Text>();
         var counter = starsLabel.gameObject.AddComponent<CloneCountTextController>();
@@ -46,14 +41,40 @@ public class MissionTests : GameTest
         failedReason = Ui<Text>();
         Make<UiManager>(("buyPanel", new GameObject()), ("topPanelGameStatusObjects", new GameObject[0]), ("previewPanel", new GameObject()),
             ("deathDialog", Make<DeathDialogController>(("timeout", 1f), ("fillImage", Ui<Image>()))), ("defendingTimer", Ui<DefendMissionTimerController>()),
-            ("missionFailedPanel", new GameObject()), ("missionFailedReason", failedReason));
+            ("missionFailedPanel", new GameObject()), ("missionFailedReason", failedReason), ("pauseButton", new GameObject()), ("missionCompletedPanel", CompletedDialog()),
+            ("objectivePanel", Ui<Animator>().gameObject));
+        var coins = Ui<Animation>();
+        Ui<RectTransform>().transform.SetParent(coins.transform);
+        coins.transform.GetChild(0).gameObject.AddComponent<CoinImageManager>();
+        cards = Ui<RectTransform>().transform;
+        var card = Make<UnitCardController>(("price", Ui<Text>()), ("img", Ui<Image>()), ("card", Ui<Image>()), ("unitName", Ui<Text>()), ("lvlCard", Ui<Image>()),
+            ("lvlText", Ui<Text>()), ("rarityCards", new Sprite[3]));
+        card.gameObject.AddComponent<Toggle>();
+        card.gameObject.AddComponent<Animator>();
+        card.transform.SetParent(cards);
+        Make<UnitSelectionController>(("cloneButton", new GameObject()), ("unitCard", card.gameObject), ("headerText", Ui<Text>())).gameObject.AddComponent<Animator>();
+        Enemy(8);
+        Enemy(12);
+        Killzone(-6);
         var game = new GameObject("Game");
         game.SetActive(false);
         game.AddComponent<SingleplayerGameController>();
         game.AddComponent<SingleplayerCloningManager>();
         game.AddComponent<GameTimeController>();
         game.AddComponent<MoneyManager>();
+        game.AddComponent<VictoryConditions>();
         game.SetActive(true);
+    }
+
+    // Picks a unit card as the player taps it and confirms the clone.
+    Toggle Card(int unitId) => cards.Cast<Transform>().Select(t => t.GetComponent<UnitCardController>())
+        .Single(c => c.gameObject.activeSelf && ((PlayerUnit)Get(c, "unit")).UnitId == unitId).GetComponent<Toggle>();
+
+    void Clone(int unitId)
+    {
+        Assert.True(Card(unitId).enabled, "unit " + unitId + " affordable");
+        Card(unitId).GetComponent<UnitCardController>().setSelected();
+        Object.FindObjectOfType<UnitSelectionController>().selectionConfirmed();
     }
 
     static LevelCardController CardTemplate(Transform parent)
@@ -133,9 +154,6 @@ public class MissionTests : GameTest
     [Fact]
     public void MissionRoundsCountClonesShowStarsReplayRecordsAndEndOnLastClone()
     {
-        var unit = UnitsSettings.getUnit(1);
-        Set(unit, "unitPrefab", Kept(new GameObject("Unit")));
-        Set(unit, "clonePrefab", Kept(Make<CloneController>().gameObject));
         SceneManager.SceneBuilder = i => MissionScene();
         SceneManager.LoadScene(7);
         string[] labels = { "1/3", "2/3", "3/3", "4/5", "5/5", "6/8", "7/8", "8/8" };
@@ -145,7 +163,7 @@ public class MissionTests : GameTest
             var game = SingleplayerGameController.getInstance();
             Assert.Equal(labels[c], starsLabel.text);
             Assert.Equal(c, CloningManager.Instance.getCloneCount());
-            MoneyManager.instance.addMoney(c == 0 ? 250 : 100);
+            if (c == 0) MoneyManager.instance.addMoney(150);
             game.OnUnitSelected(1);
             Assert.Equal(150, MoneyManager.instance.getMoney());
             CloningManager.Instance.createRecording(1, Vector3.zero);
@@ -164,6 +182,52 @@ public class MissionTests : GameTest
         }
         Assert.Equal("You have used all of your clones!", failedReason.text);
         Assert.False(GameSavingManager.Instance.hasSave(7));
+    }
+
+    static void Shoot(UnitUIManager controls, int shots)
+    {
+        for (int i = 0; i < shots; i++)
+        {
+            controls.shoot(true);
+            Frames(2);
+            controls.shoot(false);
+            Seconds(0.5f);
+        }
+    }
+
+    static UnitUIManager Controls()
+    {
+        UnitUIManager controls = null;
+        Assert.True(Headless.RunUntil(() => (controls = BaseUiManager.instance.getUnitControl()) != null, 600), "unit spawned");
+        return controls;
+    }
+
+    [Fact]
+    public void MissionIsWonWithUnitsBoughtFromKillIncomeWhileClonesReplayTheirKills()
+    {
+        Stars(6, 1);
+        new PersistedValue(PersistedKey.UNIT_LEVEL.setSuffix(2), 0).setValue(1);
+        StartGame();
+        SceneManager.SceneBuilder = i => { if (i == 7) MissionScene(); };
+        Singleton<SceneTransitionManager>.Instance.goToScene(7);
+        Assert.True(Headless.RunUntil(() => SingleplayerGameController.getInstance()?.CurrentRound == 2, 1200));
+        // No blue coins yet: only the basic unit can be cloned. Two sniper shots kill the first enemy, whose
+        // coin pays its reward when it reaches the counter; then the unit runs into the killzone.
+        Assert.False(Card(2).enabled);
+        Clone(1);
+        var controls = Controls();
+        Shoot(controls, 2);
+        Assert.NotNull(Object.FindObjectOfType<DroppedCoinController>());
+        Assert.True(Headless.RunUntil(() => MoneyManager.instance.getMoney() == 150, 300), "coin collected");
+        controls.goLeft(true);
+        Assert.True(Headless.RunUntil(() => SingleplayerGameController.getInstance().CurrentRound == 3, 1200), "next round");
+        // The kill income buys the Commando; the clone replays the first round's kill, paying again.
+        Clone(2);
+        Assert.Equal(0, MoneyManager.instance.getMoney());
+        Assert.True(Headless.RunUntil(() => MoneyManager.instance.getMoney() == 150, 600), "clone's kill paid");
+        Shoot(Controls(), 2);
+        Assert.True(Headless.RunUntil(() => LevelsProgressManager.getStarsAchieved(7) == 3, 600), "mission won");
+        Assert.Equal(2, LevelsProgressManager.getClonesRecord(7));
     }
 
     [Fact]
@@ -241,7 +305,6 @@ public class MissionTests : GameTest
     {
         LoadScene(4);
         var chunk = Make<SandboxChunkController>(("length", 100f));
-        Set(UnitsSettings.getUnit(1), "unitPrefab", new GameObject("Unit"));
         Make<SpawnMachineController>(("spawnPlace", new GameObject()));
         var counter = Ui<Text>().gameObject.AddComponent<CloneCountTextController>();
         foreach (var f in new[] { "threeStarsShadow", "oneStarShadow", "cloneCountShadow", "cloneCountNostarsShadow" }) Set(counter, f, new GameObject(f));
@@ -281,17 +344,32 @@ public class MissionTests : GameTest
     [Fact]
     public void ShopOpensShowroomWithTheUnitAndBackReturnsToShop()
     {
-        Set(UnitsSettings.getUnit(3), "unitPrefab", Kept(new GameObject("Unit3")));
         LoadScene(2);
         var shop = Make<ShopNavigator>(("topBar", Make<TopBarController>()));
         ShowroomController showroom = null;
-        SceneManager.SceneBuilder = i => { if (i == 3) showroom = Make<ShowroomController>(("topBar", Make<TopBarController>()), ("spawnPlace", new GameObject().transform)); };
+        // Scene 3: camera, HUD canvas, and the showroom with the round components it starts.
+        SceneManager.SceneBuilder = i =>
+        {
+            if (i != 3) return;
+            Make<Camera>().gameObject.AddComponent<CameraController>();
+            Make<RectTransform>().gameObject.AddComponent<ShowroomUiManager>();
+            var go = new GameObject("Showroom");
+            go.SetActive(false);
+            go.AddComponent<SingleplayerCloningManager>();
+            go.AddComponent<GameTimeController>();
+            showroom = go.AddComponent<ShowroomController>();
+            Set(showroom, "topBar", Make<TopBarController>());
+            Set(showroom, "spawnPlace", new GameObject().transform);
+            go.SetActive(true);
+        };
         Frames(1);
         shop.showUnitShowroom(3);
         Assert.True(Headless.RunUntil(() => showroom != null && showroom.unit != null, 600));
         Assert.Equal(3, ShowroomController.unitId);
         Assert.Equal("Unit3(Clone)", showroom.unit.name);
         Frames(60);
+        Assert.Equal(3, showroom.unit.GetComponent<PlayerCharacter>().getUnitId());
+        Assert.NotNull(BaseUiManager.instance.getUnitControl());
         showroom.getTopBar().backPressed();
         Assert.True(Headless.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 2, 600));
     }

@@ -64,6 +64,7 @@ namespace UnityEngine
             {
                 Time.ft += Time.fixedDeltaTime;
                 Each("FixedUpdate");
+                Physics2D.Step();
                 Scheduler.Resume(true);
             }
             Time.inFixed = false;
@@ -160,6 +161,7 @@ namespace UnityEngine
             Scheduler.running.Clear();
             Scheduler.timers.Clear();
             Animator.scheduled.Clear();
+            Physics2D.Reset();
             Time.t = Time.ut = Time.ft = Time.levelLoad = 0;
             Time.dt = Time.udt = 0;
             Time.timeScale = 1;
