@@ -189,9 +189,9 @@ public class MissionTests : GameTest
         for (int i = 0; i < shots; i++)
         {
             controls.shoot(true);
-            Frames(2);
+            Seconds(0.2f);
             controls.shoot(false);
-            Seconds(0.5f);
+            Seconds(0.3f);
         }
     }
 

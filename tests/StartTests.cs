@@ -54,17 +54,76 @@ public class StartTests : GameTest
         Assert.Null(new PersistedProString("akountdevajsid").getValue());
     }
 
-    [Fact]
-    public void PrologueCompletionRecordsStarAndNextStartStaysInMenu()
+    // What the prologue scene (build index 6) holds: camera, spawn machine (x 10), HUD, the inventor and the
+    // machine of the intro (its two clones counted as enemies), a killzone (x 5), the enemy (x 20), the shoot
+    // warning trigger and the game controller with its mission controllers, tip cards and tap-to-continue prompt.
+    static void PrologueScene()
     {
+        Make<CameraController>(new[] { typeof(Camera) }, ("rightBound", 200f)).transform.position = new Vector3(30, 0, 0);
+        var spawnPlace = new GameObject("SpawnPlace");
+        spawnPlace.transform.position = new Vector3(10, 0, 0);
+        Make<SpawnMachineController>(new[] { typeof(Animator) }, ("spawnPlace", spawnPlace), ("inventorAnimator", Make<Animator>()));
+        Make<PrologUiManager>(new[] { typeof(RectTransform) }, ("completedPanel", CompletedDialog()), ("pausePanel", new GameObject()));
+        GameObject Clone() { var c = Make<EnemyUnitController>(new[] { typeof(Animator) }).gameObject; c.SetActive(false); return c; }
+        Make<DalvorixPrologController>(new[] { typeof(Animator) }, ("machineAnimator", Make<Animator>()), ("spawnedClone", Clone()), ("spawnedClone2", Clone()));
+        var inventor = Make<InventorPrologController>(new[] { typeof(Animator), typeof(UnitRotator), typeof(Rigidbody2D) },
+            ("startFleeCameraPosition", 20f), ("jumpPosition", 4f), ("stopPosition", 3f)).gameObject;
+        inventor.transform.position = new Vector3(5, 0, 0);
+        Make<PrologObjectsController>(("cinematicsObjects", new[] { inventor }), ("gameplayObjects", new[] { Enemy(20) }));
+        Killzone(5);
+        // The tip cards and the prompt are prefabs the controller keeps across rounds.
+        var tip = new[] { new GameObject("Tip").AddComponent<CardTipController>() };
+        var tap = Make<TapToContinue>(("button", Make<Button>())).gameObject;
+        UnityEngine.Object.DontDestroyOnLoad(tip[0]);
+        UnityEngine.Object.DontDestroyOnLoad(tap);
+        Make<PrologGameController>(new[] { typeof(SingleplayerCloningManager), typeof(GameTimeController), typeof(VictoryConditions) },
+            ("storyTipCards", tip), ("gameplayTipCards", tip), ("gameplayTip2Cards", tip), ("shootWarningTrigger", Make<IngameTrigger>()),
+            ("tapToContinuePrefab", tap));
+    }
+
+    static void CloseTips()
+    {
+        CardTipsController tips = null;
+        Assert.True(Headless.RunUntil(() => (tips = UnityEngine.Object.FindObjectOfType<CardTipsController>()) != null, 1800), "tips shown");
+        tips.nextCard();
+        Assert.True(Headless.RunUntil(() => tips == null, 600), "tips closed");
+    }
+
+    // Holds the shoot button until the shot goes off.
+    static void Shoot(UnitUIManager controls)
+    {
+        controls.shoot(true);
+        Seconds(0.2f);
+        controls.shoot(false);
+    }
+
+    [Fact]
+    public void PrologueClonesUnitOneEachRoundUntilVictoryRecordsStarAndNextStartStaysInMenu()
+    {
+        SceneManager.SceneBuilder = i => { if (i == 6) PrologueScene(); };
         StartGame();
-        Make<GameTimeController>().MissionAwake();
-        var dialog = Make<MissionCompletedDialogController>(("missionImage", Make<Image>()), ("missionName", Make<Text>()),
-            ("clonesUsedText", Make<Text>()), ("timeUsedText", Make<Text>()), ("star1", Make<Animator>()), ("star2", Make<Animator>()),
-            ("star3", Make<Animator>()), ("reward", new GameObject()), ("bottom", new GameObject()), ("rewardImage", Make<Image>()),
-            ("rewardText", Make<Text>()), ("exitTutorialElement", Make<TutorialElement>()), ("collectTutorialElement", Make<TutorialElement>()));
-        Make<PrologUiManager>(("completedPanel", dialog)).completed(42.5f, 2);
-        Assert.Equal(1, LevelsProgressManager.getStarsAchieved(6));
+        CloseTips();
+        // Intro: the machine clones two enemies, the camera pans left, the inventor flees and starts cloning unit 1.
+        CloseTips();
+        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<PlayerCharacter>().getUnitId());
+        var controls = BaseUiManager.instance.getUnitControl();
+        Assert.True(Headless.RunUntil(() => GameTimeController.instance.isPaused(), 600), "waits for the player to go right");
+        controls.goRight(true);
+        Seconds(0.2f);
+        controls.goRight(false);
+        Shoot(controls);
+        controls.goLeft(true);
+        Assert.True(Headless.RunUntil(() => PrologGameController.getInstance().CurrentRound == 2, 1200), "round 2");
+        // Round 2: unit 1 again, the first round replayed by its clone, whose shot and the player's kill the enemy.
+        CloseTips();
+        Assert.Equal(1, UnityEngine.Object.FindObjectOfType<PlayerCharacter>().getUnitId());
+        TapToContinue tap = null;
+        Assert.True(Headless.RunUntil(() => (tap = BaseUiManager.instance.GetComponentInChildren<TapToContinue>()) != null, 600), "tap to continue");
+        ((Button)Get(tap, "button")).onClick.Invoke();
+        var clone = (CloneController)Get(CloningManager.Instance.getCloneRecords()[0], "clone");
+        Assert.True(Headless.RunUntil(() => clone.IsDead, 600), "clone replayed its death");
+        Shoot(BaseUiManager.instance.getUnitControl());
+        Assert.True(Headless.RunUntil(() => LevelsProgressManager.getStarsAchieved(6) == 1, 600), "prologue won");
         Assert.Equal(2, LevelsProgressManager.getClonesRecord(6));
         Restart();
         StartGame();
