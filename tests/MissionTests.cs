@@ -43,9 +43,9 @@ public class MissionTests : GameTest
             ("deathDialog", Make<DeathDialogController>(("timeout", 1f), ("fillImage", Ui<Image>()))), ("defendingTimer", Ui<DefendMissionTimerController>()),
             ("missionFailedPanel", new GameObject()), ("missionFailedReason", failedReason), ("pauseButton", new GameObject()), ("missionCompletedPanel", CompletedDialog()),
             ("objectivePanel", Ui<Animator>().gameObject));
-        var coins = Ui<Animation>();
-        Ui<RectTransform>().transform.SetParent(coins.transform);
-        coins.transform.GetChild(0).gameObject.AddComponent<CoinImageManager>();
+        var coinImage = Ui<RectTransform>();
+        coinImage.SetParent(Ui<Animation>().transform);
+        coinImage.gameObject.AddComponent<CoinImageManager>();
         cards = Ui<RectTransform>().transform;
         var card = Make<UnitCardController>(("price", Ui<Text>()), ("img", Ui<Image>()), ("card", Ui<Image>()), ("unitName", Ui<Text>()), ("lvlCard", Ui<Image>()),
             ("lvlText", Ui<Text>()), ("rarityCards", new Sprite[3]));
@@ -66,10 +66,11 @@ public class MissionTests : GameTest
         game.SetActive(true);
     }
 
-    // Picks a unit card as the player taps it and confirms the clone.
+    // The card the unit selection made for an owned unit; its toggle is off when the unit is not affordable.
     Toggle Card(int unitId) => cards.Cast<Transform>().Select(t => t.GetComponent<UnitCardController>())
         .Single(c => c.gameObject.activeSelf && ((PlayerUnit)Get(c, "unit")).UnitId == unitId).GetComponent<Toggle>();
 
+    // Taps the unit's card and confirms the clone.
     void Clone(int unitId)
     {
         Assert.True(Card(unitId).enabled, "unit " + unitId + " affordable");
@@ -184,17 +185,6 @@ public class MissionTests : GameTest
         Assert.False(GameSavingManager.Instance.hasSave(7));
     }
 
-    static void Shoot(UnitUIManager controls, int shots)
-    {
-        for (int i = 0; i < shots; i++)
-        {
-            controls.shoot(true);
-            Seconds(0.2f);
-            controls.shoot(false);
-            Seconds(0.3f);
-        }
-    }
-
     static UnitUIManager Controls()
     {
         UnitUIManager controls = null;
@@ -216,8 +206,10 @@ public class MissionTests : GameTest
         Assert.False(Card(2).enabled);
         Clone(1);
         var controls = Controls();
-        Shoot(controls, 2);
-        Assert.NotNull(Object.FindObjectOfType<DroppedCoinController>());
+        Shoot(controls);
+        Shoot(controls);
+        Assert.True(Headless.RunUntil(() => Object.FindObjectOfType<DroppedCoinController>() != null, 120), "coin dropped");
+        Assert.Equal(0, MoneyManager.instance.getMoney());
         Assert.True(Headless.RunUntil(() => MoneyManager.instance.getMoney() == 150, 300), "coin collected");
         controls.goLeft(true);
         Assert.True(Headless.RunUntil(() => SingleplayerGameController.getInstance().CurrentRound == 3, 1200), "next round");
@@ -225,7 +217,9 @@ public class MissionTests : GameTest
         Clone(2);
         Assert.Equal(0, MoneyManager.instance.getMoney());
         Assert.True(Headless.RunUntil(() => MoneyManager.instance.getMoney() == 150, 600), "clone's kill paid");
-        Shoot(Controls(), 2);
+        controls = Controls();
+        Shoot(controls);
+        Shoot(controls);
         Assert.True(Headless.RunUntil(() => LevelsProgressManager.getStarsAchieved(7) == 3, 600), "mission won");
         Assert.Equal(2, LevelsProgressManager.getClonesRecord(7));
     }

@@ -89,14 +89,6 @@ public class StartTests : GameTest
         Assert.True(Headless.RunUntil(() => tips == null, 600), "tips closed");
     }
 
-    // Holds the shoot button until the shot goes off.
-    static void Shoot(UnitUIManager controls)
-    {
-        controls.shoot(true);
-        Seconds(0.2f);
-        controls.shoot(false);
-    }
-
     [Fact]
     public void PrologueClonesUnitOneEachRoundUntilVictoryRecordsStarAndNextStartStaysInMenu()
     {
