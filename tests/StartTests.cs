@@ -94,10 +94,11 @@ public class StartTests : GameTest
     {
         SceneManager.SceneBuilder = i => { if (i == 6) PrologueScene(); };
         StartGame();
-        CloseTips();
+        CloseTips(); // the story
         // Intro: the machine clones two enemies, the camera pans left, the inventor flees and starts cloning unit 1.
         CloseTips();
         Assert.Equal(1, UnityEngine.Object.FindObjectOfType<PlayerCharacter>().getUnitId());
+        // After its gameplay tips the game waits for the player to go right; one shot, then into the killzone.
         var controls = BaseUiManager.instance.getUnitControl();
         Assert.True(Headless.RunUntil(() => GameTimeController.instance.isPaused(), 600), "waits for the player to go right");
         controls.goRight(true);
