@@ -315,11 +315,10 @@ public class MissionTests : GameTest
         Frames(1);
         for (int i = 0; i < 3; i++) sandbox.SpawnUnit(1);
         for (int i = 0; i < 5; i++) GlobalCallbacksManager.Instance.singleplayerEnemyKilled(10);
-        var controls = Ui<RectTransform>();
-        ui.addUnitControlUI(controls);
         Input.keysDown.Add(KeyCode.Escape);
         Frames(1);
         Input.keysDown.Clear();
+        var controls = ui.getUnitControl();
         Assert.True(options.activeSelf && !controls.gameObject.activeSelf);
         ui.pausePressed();
         Assert.False(options.activeSelf || !controls.gameObject.activeSelf);
