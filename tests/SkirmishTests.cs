@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 public class SkirmishTests : GameTest, IDisposable
@@ -27,6 +29,16 @@ public class SkirmishTests : GameTest, IDisposable
         SkirmishGameController.casual = false;
         SetStatic(typeof(SkirmishGameController), "firstTurn", null);
         SetStatic(typeof(ConnectionController), "instance", null);
+        MainGameController.instance = null;
+        SceneManager.SceneBuilder = null;
+    }
+
+    /// <summary>The start past the prologue and the skirmish tutorial, as the host plays it.</summary>
+    static void Started()
+    {
+        new PersistedValue(PersistedKey.LEVEL_STARS.setSuffix(6), 0).setValue(1);
+        new PersistedValue(PersistedKey.TUTORIAL_STAGE, 0).setValue(6);
+        StartGame();
     }
 
     static void SetRating(int rating) => new PersistedValue(PersistedKey.SKIRMISH_RATING, 0).setValue(rating);
@@ -42,14 +54,16 @@ public class SkirmishTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void RankedQuickplayFindsOpponentAndHostTimesLatencyUntilLeaving()
+    public void RankedMatchAgainstLoopbackPlayerPlaysBothStagesToResultUntilLeaving()
     {
-        StartGame();
+        Started();
         SetRating(700);
         var cc = Connected();
         var pings = 0;
+        var clonesDied = 0;
         PhotonNetwork.EventCallback count = (code, content, sender) => { if (code == mNetworkEventCode.REFRESH_LATENCY) pings++; };
         PhotonNetwork.OnEventCall += count;
+        Singleton<GlobalCallbacksManager>.Instance.onMultiplayerCloneDied += enemy => clonesDied++;
         try
         {
             var result = ConnectionController.MatchmakingResult.WAITING;
@@ -65,6 +79,21 @@ public class SkirmishTests : GameTest, IDisposable
             Assert.InRange(cc.getLatency(), 1, 79);
             Seconds(2.1f);
             Assert.Equal(2, pings);
+
+            // as the auto-match panel's countdown ends: the first stage, where the player attacks, then surrenders
+            SceneManager.SceneBuilder = i => Arena();
+            Singleton<SceneTransitionManager>.Instance.goToScene(37);
+            PickUnit(350);
+            mUiManager.mInstance.showMore();
+            mUiManager.mInstance.showSurrenderDialog(true);
+            mUiManager.mInstance.surrenderPressed();
+            // sides swap: the loopback player attacks for eight rounds, its game cloning, and fails too: a draw
+            Assert.True(Headless.RunUntil(() => !cc.isHost(), 3000), "sides swap");
+            PickUnit(200);
+            Assert.True(Headless.RunUntil(() => resultPanel.gameObject.activeInHierarchy, 80000), "result");
+            Assert.Equal(SkirmishMatchResult.DRAW, Get(resultPanel, "skirmishResult"));
+            Assert.Equal(9, MainGameController.instance.CurrentRound);
+            Assert.True(clonesDied > 0);
             cc.onConnectionEnded();
             Assert.False((bool)Get(Get(cc, "latencyCalculator"), "running"));
             Assert.True(mNetworkBehaviour.SOLO_MODE);
@@ -232,31 +261,116 @@ public class SkirmishTests : GameTest, IDisposable
     }
 
     [Fact]
-    public void TrainingBattleFacesStrongerCopyInSoloModeScene37()
+    public void TrainingBattleAgainstStrongerCopyDealsIncomeSpawnsBothSidesAndEnds()
     {
+        Started();
         SetLevel(1, 4);
         SetLevel(2, 9);
         SetRating(900);
         var cc = Connected();
         var go = new GameObject("Lobby");
         go.SetActive(false);
-        go.AddComponent<mLobbyNavigator>().startAIBattle(false);
+        var lobby = go.AddComponent<mLobbyNavigator>();
+        Set(lobby, "trainingDialog", new GameObject("TrainingDialog"));
+        SceneManager.SceneBuilder = i => Arena();
+        lobby.showTrainingDialog();
+        lobby.startAIBattle(false);
         var ai = cc.getCoplayer();
         Assert.Equal(mLobbyNavigator.TRAINING_COPLAYER_NAME, ai.getNickname());
         Assert.Equal(new[] { 5, 9, 1, 1, 1, 1 }, new[] { ai.getUnitLevel(1), ai.getUnitLevel(2), ai.getUnitLevel(3), ai.getUnitLevel(4), ai.getUnitLevel(201), ai.getUnitLevel(202) });
         Assert.Equal(900, ai.getRating());
         Assert.False(cc.isHost());
         Assert.True(mNetworkBehaviour.SOLO_MODE);
-        Assert.True(Headless.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 37, 600));
+        PickUnit(200);
+        Assert.Equal(2, MainGameController.instance.CurrentRound);
+        // the AI attacks each round with its own pick, and fails: the base is defended
+        Assert.True(Headless.RunUntil(() => trainingResult.gameObject.activeInHierarchy, 80000), "result");
+        Assert.Equal(9, MainGameController.instance.CurrentRound);
+        Assert.Equal("you have succesfully defended your base.", ((Text)Get(trainingResult, "text")).text);
     }
 
-    static mUiManager MatchUi(MultiplayerResultPanel panel = null)
+    /// <summary>As the player does once the pick starts: the first card, then clone. Both sides' units appear, the player's with its controls.</summary>
+    static void PickUnit(int money)
+    {
+        GameObject card = null;
+        Assert.True(Headless.RunUntil(() => (card = GameObject.Find("UnitCardController(Clone)")) != null && GameObject.Find("AutoBuyTimer") != null, 3000), "pick");
+        Assert.Equal(money, MoneyManager.instance.getMoney());
+        card.GetComponent<Toggle>().isOn = true;
+        card.GetComponent<UnitCardController>().setSelected();
+        mUnitSelectionManager.instance.selectionConfirmed();
+        Assert.True(Headless.RunUntil(() => GameObject.Find("Player 1") != null && GameObject.Find("Player 2") != null, 600), "units");
+        Seconds(1);
+        Assert.NotNull(BaseUiManager.instance.getUnitControl());
+    }
+
+    static MultiplayerResultPanel resultPanel;
+    static TrainingCompletedDialogController trainingResult;
+
+    static T Ui<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
+
+    static GameObject Machine()
+    {
+        var go = new GameObject("Machine");
+        go.SetActive(false);
+        Set(go.AddComponent<MultiplayerHealthCounter>(), "customMaxHealth", 500f);
+        Set(go.AddComponent<MultiplayerDestroyableMachineController>(), "animator", go.AddComponent<Animator>());
+        go.SetActive(true);
+        return go;
+    }
+
+    static RatingEmblemController Emblem() => Make<RatingEmblemController>(("animator", Ui<Animator>()));
+
+    // What the arena scene (build index 37) holds: camera, cloning machines, spawn machine, unit selection with its card
+    // template and auto-buy timer, the load wait, the HUD with its panels, and the game controller with its mission controllers.
+    static void Arena()
+    {
+        var cam = new GameObject("Camera");
+        cam.SetActive(false);
+        cam.AddComponent<Camera>();
+        Set(cam.AddComponent<CameraController>(), "previewcurve", new AnimationCurve());
+        cam.SetActive(true);
+        Make<MultiplayerSpawnMachineController>(("spawnPlaceLeft", new GameObject()), ("spawnPlaceRight", new GameObject()), ("animatorLeft", Ui<Animator>()), ("animatorRight", Ui<Animator>()));
+        Make<SkirmishMachinesController>(("leftMachine", Machine()), ("rightMachine", Machine()));
+        var card = Make<UnitCardController>(("price", Ui<Text>()), ("unitName", Ui<Text>()), ("lvlText", Ui<Text>()), ("img", Ui<Image>()), ("card", Ui<Image>()),
+            ("lvlCard", Ui<Image>()), ("rarityCards", new Sprite[3]));
+        card.gameObject.AddComponent<Toggle>();
+        card.gameObject.AddComponent<Animator>();
+        card.transform.SetParent(Ui<RectTransform>(), false);
+        var selection = Make<mUnitSelectionManager>(("cloneButton", new GameObject()), ("unitCard", card.gameObject), ("headerText", Ui<Text>()));
+        selection.gameObject.AddComponent<Animator>();
+        var timer = Make<AutoBuyTimer>(("text", Ui<Text>()), ("selection", selection));
+        timer.gameObject.SetActive(false);
+        Make<LoadSceneWaiting>(("autoBuyTimer", timer.gameObject));
+        trainingResult = Make<TrainingCompletedDialogController>(("text", Ui<Text>()));
+        trainingResult.gameObject.SetActive(false);
+        resultPanel = Make<MultiplayerResultPanel>(("resultImage", Ui<Image>()), ("resultSprites", new Sprite[3]), ("continueButton", new GameObject()),
+            ("emblemAnimator", Ui<Animator>()), ("defeatEmblemAnimator", Ui<Animator>()), ("drawEmblemAnimator", Ui<Animator>()));
+        resultPanel.gameObject.SetActive(false);
+        var waiting = Make<mWaitingPanelManager>();
+        waiting.gameObject.AddComponent<Animator>();
+        var info = Make<SkirmishGameInfoPanelController>(("playersPanel", Ui<Animator>().gameObject), ("attackerName", Ui<Text>()), ("defenderName", Ui<Text>()),
+            ("attackerText", Ui<Text>()), ("defenderText", Ui<Text>()), ("attackerRating", Ui<Text>()), ("defenderRating", Ui<Text>()), ("attackerIcon", Ui<Image>()),
+            ("defenderIcon", Ui<Image>()), ("attackerRatingEmblem", Emblem()), ("defenderRatingEmblem", Emblem()));
+        MatchUi(resultPanel, ("buyPanel", selection.gameObject), ("waitingPanel", waiting), ("gameInfoPanel", info), ("trainingCompleted", trainingResult),
+            ("cloneCountText", Ui<Text>()), ("moreDialogText", Ui<Text>())).gameObject.AddComponent<RectTransform>();
+        var game = new GameObject("Game");
+        game.SetActive(false);
+        game.AddComponent<MultiplayerGameTimeController>();
+        game.AddComponent<MoneyManager>();
+        game.AddComponent<MultiplayerCloningManager>();
+        game.AddComponent<SkirmishGameController>();
+        game.SetActive(true);
+    }
+
+    static mUiManager MatchUi(MultiplayerResultPanel panel = null, params (string, object)[] more)
     {
         var coins = Make<UnityEngine.UI.Text>();
         coins.transform.SetParent(new GameObject("Coins").transform);
-        return Make<mUiManager>(("skirmishTimer", Make<SkirmishTimer>()), ("synchronizingPanel", new GameObject()), ("moreButton", new GameObject()),
+        var timer = Make<SkirmishTimer>(("text", Ui<Text>()));
+        timer.gameObject.AddComponent<Animator>();
+        return Make<mUiManager>(new (string, object)[] { ("skirmishTimer", timer), ("synchronizingPanel", new GameObject()), ("moreButton", new GameObject()),
             ("moreDialog", new GameObject()), ("surrenderDialog", new GameObject()), ("buyPanel", new GameObject()), ("exitButton", new GameObject()),
-            ("topPanelGameStatusObjects", new GameObject[0]), ("nextTurnCoins", coins), ("victoryPanel", panel));
+            ("topPanelGameStatusObjects", new GameObject[0]), ("nextTurnCoins", coins), ("victoryPanel", panel) }.Concat(more).ToArray());
     }
 
     static ConnectionController Client() => Make<ConnectionController>(("connectionClient", mPhotonClient.createClient()));

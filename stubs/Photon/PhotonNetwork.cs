@@ -1,6 +1,6 @@
 // Stand-in for PUN classic's PhotonNetwork: an offline, in-memory game server for this one process. Rooms live
-// in a list; a room the player is in gets a second, loopback player who sends back every event the player raises.
-// Callbacks reach the PunBehaviours on the next frame.
+// in a list; a room the player is in gets a second, loopback player whose game answers the events the player
+// raises (LoopbackCoplayer). Callbacks reach the PunBehaviours on the next frame.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -169,6 +169,7 @@ public static class PhotonNetwork
             loopback = new PhotonPlayer(++r.lastId, "Loopback");
             r.players.Add(loopback);
             var joined = loopback;
+            LoopbackCoplayer.Reset(joined.ID > player.ID, (code, content, delay) => deliver(r, joined, code, content, Time.time + delay));
             Photon.PunBehaviour.CallAll(b => b.OnPhotonPlayerConnected(joined));
         }));
     }
@@ -179,20 +180,31 @@ public static class PhotonNetwork
         {
             return false;
         }
-        var r = room;
-        var sender = loopback;
-        var content = eventContent is byte[] bytes ? bytes.Clone() : eventContent;
-        if (sender != null)
+        if (loopback != null)
         {
-            Headless.Post(() =>
-            {
-                if (room == r && loopback == sender && OnEventCall != null)
-                {
-                    OnEventCall(eventCode, content, sender.ID);
-                }
-            });
+            LoopbackCoplayer.Answer(eventCode, eventContent is byte[] bytes ? bytes.Clone() : eventContent);
         }
         return true;
+    }
+
+    // The loopback player's event reaches the game on a later frame, once its game time has passed the delay.
+    static void deliver(Room r, PhotonPlayer sender, byte eventCode, object content, float due)
+    {
+        Headless.Post(() =>
+        {
+            if (room != r || loopback != sender)
+            {
+                return;
+            }
+            if (Time.time < due)
+            {
+                deliver(r, sender, eventCode, content, due);
+            }
+            else if (OnEventCall != null)
+            {
+                OnEventCall(eventCode, content, sender.ID);
+            }
+        });
     }
 
     // The SQL lobby filter: numeric comparisons (=, <>, !=, <, >, <=, >=, BETWEEN a AND b) joined by AND, OR
