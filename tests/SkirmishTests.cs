@@ -397,8 +397,7 @@ public class SkirmishTests : GameTest, IDisposable
         cam.AddComponent<CameraController>();
         cam.SetActive(true);
         var attacker = new GameObject("Attacker");
-        attacker.SetActive(false);
-        Set(attacker.AddComponent<DummyHealthCounter>(), "healthBar", Make<HealthBar>());
+        attacker.AddComponent<DummyHealthCounter>();
         Make<SkirmishMachinesController>(("leftMachine", attacker), ("rightMachine", new GameObject("Defender")));
         var game = Game();
         var matchEnded = typeof(SkirmishGameController).GetMethod("matchEnded", BindingFlags.Instance | BindingFlags.NonPublic);
