@@ -266,7 +266,14 @@ public class SkirmishTests : GameTest, IDisposable
         Started();
         SetLevel(1, 4);
         SetLevel(2, 9);
+        SetLevel(201, 1);
+        SetLevel(202, 1);
         SetRating(900);
+        // the base as the base editor deploys it: unit 1, a landmine and a turret
+        var bases = Singleton<UserProgressManager>.Instance.getBaseProgress();
+        bases.setSlotContent(0, 1);
+        bases.setSlotContent(3, 202);
+        bases.setSlotContent(4, 201);
         var cc = Connected();
         var go = new GameObject("Lobby");
         go.SetActive(false);
@@ -277,12 +284,17 @@ public class SkirmishTests : GameTest, IDisposable
         lobby.startAIBattle(false);
         var ai = cc.getCoplayer();
         Assert.Equal(mLobbyNavigator.TRAINING_COPLAYER_NAME, ai.getNickname());
-        Assert.Equal(new[] { 5, 9, 1, 1, 1, 1 }, new[] { ai.getUnitLevel(1), ai.getUnitLevel(2), ai.getUnitLevel(3), ai.getUnitLevel(4), ai.getUnitLevel(201), ai.getUnitLevel(202) });
+        Assert.Equal(new[] { 5, 9, 1, 1, 2, 2 }, new[] { ai.getUnitLevel(1), ai.getUnitLevel(2), ai.getUnitLevel(3), ai.getUnitLevel(4), ai.getUnitLevel(201), ai.getUnitLevel(202) });
         Assert.Equal(900, ai.getRating());
         Assert.False(cc.isHost());
         Assert.True(mNetworkBehaviour.SOLO_MODE);
         PickUnit(200);
         Assert.Equal(2, MainGameController.instance.CurrentRound);
+        // the base's unit shoots the attacker as it comes in range, then the landmine blows up under it
+        var attacker = GameObject.Find("Player 1").GetComponent<HealthCounter>();
+        Assert.True(Headless.RunUntil(() => attacker.getHealthPercentage() < 1, 300), "shot");
+        var shot = attacker.getHealthPercentage();
+        Assert.True(Headless.RunUntil(() => attacker.getHealthPercentage() < shot, 600), "mine");
         // the AI attacks each round with its own pick, and fails: the base is defended
         Assert.True(Headless.RunUntil(() => trainingResult.gameObject.activeInHierarchy, 80000), "result");
         Assert.Equal(9, MainGameController.instance.CurrentRound);
@@ -357,6 +369,7 @@ public class SkirmishTests : GameTest, IDisposable
         game.SetActive(false);
         game.AddComponent<MultiplayerGameTimeController>();
         game.AddComponent<MoneyManager>();
+        game.AddComponent<MultiplayerEnemyTargetsManager>();
         game.AddComponent<MultiplayerCloningManager>();
         game.AddComponent<SkirmishGameController>();
         game.SetActive(true);
