@@ -120,9 +120,9 @@ public class BaseTests : ShopSceneTest
     {
         var lobby = Lobby();
         UserProgressManager.Instance.TutorialStage = 6;
-        // the lobby starts connecting; the version host does not resolve here, so it shows "not connected"
-        Seconds(12);
-        Assert.True(((Component)Get(lobby, "connectionStarter")).GetComponent<Animator>().GetBool("notconnected"));
+        // the lobby starts connecting; the version host does not resolve here (its lookup takes real time), so it shows "not connected"
+        var starter = ((Component)Get(lobby, "connectionStarter")).GetComponent<Animator>();
+        Assert.True(Headless.RunUntil(() => { System.Threading.Thread.Sleep(1); return starter.GetBool("notconnected"); }, 12000));
         lobby.rankedEnter();
         var panel = Get(lobby, "skirmishPanel");
         Assert.True(Headless.RunUntil(() => ((Text)Get(panel, "coplayerSubtext")).text == "connected", 3000));

@@ -10,13 +10,6 @@ public class MissionTests : GameTest
     Text starsLabel, failedReason;
     Transform cards;
 
-    public MissionTests()
-    {
-        MissionsSelectNavigator.selectedLevel = 0;
-        MainGameController.instance = null;
-        mNetworkBehaviour.OFFLINE_MODE = true;
-    }
-
     static T Ui<T>() where T : Component => new GameObject(typeof(T).Name).AddComponent<T>();
 
     static void Stars(int buildIndex, int stars) => new PersistedValue(PersistedKey.LEVEL_STARS.setSuffix(buildIndex), 0).setValue(stars);

@@ -10,29 +10,8 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class SkirmishTests : GameTest, IDisposable
+public class SkirmishTests : GameTest
 {
-    public SkirmishTests()
-    {
-        ResetStatics();
-    }
-
-    void IDisposable.Dispose()
-    {
-        ResetStatics();
-    }
-
-    static void ResetStatics()
-    {
-        mNetworkBehaviour.OFFLINE_MODE = true;
-        mNetworkBehaviour.SOLO_MODE = false;
-        SkirmishGameController.casual = false;
-        SetStatic(typeof(SkirmishGameController), "firstTurn", null);
-        SetStatic(typeof(ConnectionController), "instance", null);
-        MainGameController.instance = null;
-        SceneManager.SceneBuilder = null;
-    }
-
     /// <summary>The start past the prologue and the skirmish tutorial, as the host plays it.</summary>
     static void Started()
     {
