@@ -33,8 +33,7 @@ public class StartTests : GameTest
         StartGame();
         foreach (var account in PlayFabTitle.Accounts.Values) account.Banned = true;
         Restart();
-        new GameObject("Starter").AddComponent<Starter>();
-        new GameObject("SetupController").AddComponent<SetupController>();
+        Boot();
         Seconds(5);
         Assert.True(MainMenuNavigator.banned);
         Assert.False(SetupController.loaded);
@@ -44,8 +43,7 @@ public class StartTests : GameTest
         Assert.Null(new PersistedProString("akountdevajsid").getValue());
         // With no device id left, the Google account signs in and brings the ban back.
         Restart();
-        new GameObject("Starter").AddComponent<Starter>();
-        new GameObject("SetupController").AddComponent<SetupController>();
+        Boot();
         Seconds(5);
         Assert.True(MainMenuNavigator.banned);
         Assert.Single(PlayFabTitle.Accounts);
