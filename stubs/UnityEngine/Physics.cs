@@ -47,7 +47,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+        static List<(Collider2D, Collider2D)> touching = new List<(Collider2D, Collider2D)>();
 
         internal static void Reset() => touching.Clear();
 
@@ -80,7 +80,7 @@ namespace UnityEngine
                     if (c is Collider2D col && col.enabled) cols.Add(col);
                 }
             }
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var now = new List<(Collider2D, Collider2D)>(); // in scene order, so a step's messages are repeatable
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++)
                 {
