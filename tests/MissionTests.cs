@@ -21,7 +21,7 @@ public class MissionTests : GameTest
     }
 
     // What a mission scene (build index 7) holds: camera, preview icon, spawn machine, clone counter, HUD with
-    // coin counter and unit cards, two enemies (x 8 and 12), a killzone left of the spawn place (x 0), and the
+    // coin counter and unit cards, the enemies' target list, two enemies (x 8 and 12), a killzone left of the spawn place (x 0), and the
     // game controller with its mission controllers.
     void MissionScene()
     {
@@ -39,13 +39,8 @@ public class MissionTests : GameTest
         var coinImage = Ui<RectTransform>();
         coinImage.SetParent(Ui<Animation>().transform);
         coinImage.gameObject.AddComponent<CoinImageManager>();
-        cards = Ui<RectTransform>().transform;
-        var card = Make<UnitCardController>(("price", Ui<Text>()), ("img", Ui<Image>()), ("card", Ui<Image>()), ("unitName", Ui<Text>()), ("lvlCard", Ui<Image>()),
-            ("lvlText", Ui<Text>()), ("rarityCards", new Sprite[3]));
-        card.gameObject.AddComponent<Toggle>();
-        card.gameObject.AddComponent<Animator>();
-        card.transform.SetParent(cards);
-        Make<UnitSelectionController>(("cloneButton", new GameObject()), ("unitCard", card.gameObject), ("headerText", Ui<Text>())).gameObject.AddComponent<Animator>();
+        UnitSelection();
+        Make<EnemyTargetsController>();
         Enemy(8);
         Enemy(12);
         Killzone(-6);
@@ -57,6 +52,18 @@ public class MissionTests : GameTest
         game.AddComponent<MoneyManager>();
         game.AddComponent<VictoryConditions>();
         game.SetActive(true);
+    }
+
+    // The unit selection with its card template.
+    void UnitSelection()
+    {
+        cards = Ui<RectTransform>().transform;
+        var card = Make<UnitCardController>(("price", Ui<Text>()), ("img", Ui<Image>()), ("card", Ui<Image>()), ("unitName", Ui<Text>()), ("lvlCard", Ui<Image>()),
+            ("lvlText", Ui<Text>()), ("rarityCards", new Sprite[3]));
+        card.gameObject.AddComponent<Toggle>();
+        card.gameObject.AddComponent<Animator>();
+        card.transform.SetParent(cards);
+        Make<UnitSelectionController>(("cloneButton", new GameObject()), ("unitCard", card.gameObject), ("headerText", Ui<Text>())).gameObject.AddComponent<Animator>();
     }
 
     // The card the unit selection made for an owned unit; its toggle is off when the unit is not affordable.
@@ -92,6 +99,19 @@ public class MissionTests : GameTest
         return card;
     }
 
+    static LevelCardsController LevelCards()
+    {
+        var content = new GameObject("Cards");
+        content.SetActive(false);
+        content.AddComponent<RectTransform>();
+        var cards = content.AddComponent<LevelCardsController>();
+        Set(cards, "cardTemplate", CardTemplate(cards.transform).gameObject);
+        Set(cards, "doubleCardTemplate", new GameObject());
+        Set(cards, "emptyCard", new GameObject());
+        content.SetActive(true);
+        return cards;
+    }
+
     static bool Locked(LevelCardController card) => !((GameObject)Get(card, "allStars")).activeSelf;
 
     [Fact]
@@ -100,14 +120,7 @@ public class MissionTests : GameTest
         Stars(6, 1);
         Stars(7, 1);
         LoadScene(1);
-        var content = new GameObject("Cards");
-        content.SetActive(false);
-        content.AddComponent<RectTransform>();
-        var cards = content.AddComponent<LevelCardsController>();
-        Set(cards, "cardTemplate", CardTemplate(content.transform).gameObject);
-        Set(cards, "doubleCardTemplate", new GameObject());
-        Set(cards, "emptyCard", new GameObject());
-        content.SetActive(true);
+        var cards = LevelCards();
         Frames(1);
         var list = (List<LevelCardController>)Get(cards, "cards");
         Assert.Equal(Enumerable.Range(6, 31), list.Select(c => c.getLevel().level.buildIndex));
@@ -120,14 +133,14 @@ public class MissionTests : GameTest
             ("levelCards", cards), ("missionLockedDialog", lockedDialog));
         Frames(2);
         // latest completed is the second card (build index 7): centred at -300 + 1920/2 * 720/1080
-        Assert.Equal(340f, content.GetComponent<RectTransform>().anchoredPosition.x, 3);
+        Assert.Equal(340f, cards.GetComponent<RectTransform>().anchoredPosition.x, 3);
 
         list[3].clicked();
         Assert.True(lockedDialog.gameObject.activeSelf);
         Assert.Equal("1", ((Text)Get(lockedDialog, "starsLeft")).text);
 
         PlayerPrefs.SetInt("unlockedall", 111);
-        Assert.False(Locked(CardTemplate(content.transform).setup(list[3].getLevel(), 4)));
+        Assert.False(Locked(CardTemplate(cards.transform).setup(list[3].getLevel(), 4)));
     }
 
     [Fact]
@@ -287,46 +300,103 @@ public class MissionTests : GameTest
         Assert.Equal(1, LevelsProgressManager.getStarsAchieved(6));
     }
 
-    [Fact]
-    public void SandboxUnlocksAt58StarsAndShowsItsKillAndCloneCounters()
+    // What the sandbox (build index 4) holds: camera, spawn machine (x 0), clone counter, HUD with options, coin counter and
+    // unit selection, the enemies' target list, and the game controller with its mission controllers and the generator,
+    // whose chunk prefab (placed at x 0, y -4.82) has two enemy slots: a Sniper 8 ahead at the spawn place's ground
+    // (an enemy's centre is raised by the unit's height, 1.5) and a Commando out of sight.
+    void SandboxScene()
     {
-        LoadScene(4);
-        var chunk = Make<SandboxChunkController>(("length", 100f));
-        Make<SpawnMachineController>(("spawnPlace", new GameObject()));
+        var chunk = Headless.Prefab(() =>
+        {
+            var c = Make<SandboxChunkController>(("length", 100f));
+            foreach (var (unit, x) in new[] { (UnitType.Sniper, 8f), (UnitType.Commando, 60f) })
+            {
+                var slot = Make<SandboxEnemySlot>(("unit", unit));
+                slot.transform.SetParent(c.transform, false);
+                slot.transform.localPosition = new Vector3(x, 4.82f - 1.5f, 0);
+            }
+            return c;
+        });
+        Make<CameraController>(new[] { typeof(Camera) });
+        Make<SpawnMachineController>(new[] { typeof(Animator) }, ("spawnPlace", new GameObject()), ("inventorAnimator", Ui<Animator>()));
         var counter = Ui<Text>().gameObject.AddComponent<CloneCountTextController>();
         foreach (var f in new[] { "threeStarsShadow", "oneStarShadow", "cloneCountShadow", "cloneCountNostarsShadow" }) Set(counter, f, new GameObject(f));
         Set(counter, "starsPanel", Ui<RectTransform>());
-        var options = new GameObject("Options");
-        var ui = Make<UiManager>(("optionsPanel", options), ("optionsMissionNameText", Ui<Text>()), ("defendingTimer", Ui<DefendMissionTimerController>()));
+        Make<UiManager>(("optionsPanel", new GameObject("Options")), ("optionsMissionNameText", Ui<Text>()), ("defendingTimer", Ui<DefendMissionTimerController>()),
+            ("deathDialog", Make<DeathDialogController>(("timeout", 1f), ("fillImage", Ui<Image>()))));
+        var coinImage = Ui<RectTransform>();
+        coinImage.SetParent(Ui<Animation>().transform);
+        coinImage.gameObject.AddComponent<CoinImageManager>();
+        UnitSelection();
+        Make<EnemyTargetsController>();
         var go = new GameObject("Game");
         go.SetActive(false);
-        var sandbox = go.AddComponent<SandboxGameController>();
+        go.AddComponent<SandboxGameController>();
         go.AddComponent<SingleplayerCloningManager>();
         go.AddComponent<GameTimeController>();
-        Set(go.AddComponent<SandboxGenerator>(), "firstStageChunkPrefabs", new[] { chunk });
+        go.AddComponent<MoneyManager>();
+        var generator = go.AddComponent<SandboxGenerator>();
+        Set(generator, "firstStageChunkPrefabs", new[] { chunk });
+        Set(generator, "secondStageChunkPrefabs", new[] { chunk });
         go.SetActive(true);
+    }
+
+    [Fact]
+    public void SandboxUnlocksAt58StarsAndItsChunkSlotsSpawnEnemiesThatShootAndPayWhenShotDown()
+    {
+        Stars(6, 1);
+        for (int i = 7; i < 25; i++) Stars(i, 3);
+        Stars(25, 2);
+        StartGame();
+        Text starsText = Ui<Text>(), kills = Ui<Text>(), clones = Ui<Text>();
+        SceneManager.SceneBuilder = i =>
+        {
+            if (i == 4) SandboxScene();
+            if (i != 1) return;
+            var detail = Make<mSandboxDetailController>(("lockedObject", new GameObject()), ("unlockedObject", new GameObject()), ("starsToUnlockText", starsText),
+                ("starsToUnlockProgress", new GameObject().transform), ("priceText", Ui<Text>()), ("enemiesKilledText", kills), ("clonesCreatedText", clones));
+            Make<MissionsSelectNavigator>(("topBar", Make<TopBarController>()), ("shopButton", Ui<Button>()), ("continueButton", Ui<Button>()),
+                ("levelCards", LevelCards()), ("sandboxDetailDialog", detail));
+        };
+        SceneTransitionManager.Instance.goToScene(1);
+        Assert.True(Headless.RunUntil(() => MissionsSelectNavigator.instance != null, 600));
+        Seconds(2);
+        MissionsSelectNavigator.instance.showSandbox();
+        Assert.Equal("57/58", starsText.text);
+        Assert.False(mSandboxDetailController.isSandboxUnlocked());
+        Stars(25, 3);
+        MissionsSelectNavigator.instance.showSandbox();
+        Assert.True(mSandboxDetailController.isSandboxUnlocked());
+        Assert.Equal(("0", "0"), (kills.text, clones.text));
+
+        MissionsSelectNavigator.instance.goToSandbox();
+        Assert.True(Headless.RunUntil(() => GameObject.Find("Enemy2(Clone)") != null, 600), "enemies spawned");
+        var enemies = new[] { "Enemy1(Clone)", "Enemy2(Clone)" }.Select(n => GameObject.Find(n).GetComponent<EnemyUnitController>()).ToArray();
+        Assert.Equal((1, new Vector3(8, 0, 0)), (enemies[0].getUnitId(), enemies[0].transform.position));
+        Assert.Equal((2, new Vector3(60, 0, 0)), (enemies[1].getUnitId(), enemies[1].transform.position));
         Frames(1);
-        for (int i = 0; i < 3; i++) sandbox.SpawnUnit(1);
-        for (int i = 0; i < 5; i++) GlobalCallbacksManager.Instance.singleplayerEnemyKilled(10);
+        Assert.Equal((float)UnitsSettings.getUnit(1).getHealth(MainGameController.instance.getEnemiesLevel()), Get(enemies[0].GetComponent<EnemyHealthCounter>(), "maxHealth"));
+
+        // Units are free here: the Sniper is cloned, and the enemy shoots it once (half its health).
+        Assert.True(Card(1).enabled);
+        Card(1).GetComponent<UnitCardController>().setSelected();
+        Object.FindObjectOfType<UnitSelectionController>().selectionConfirmed();
+        var controls = Controls();
+        var health = Object.FindObjectOfType<PlayerCharacter>().GetComponent<PlayerHealthCounter>();
+        Assert.True(Headless.RunUntil(() => health.getHealthPercentage() == 0.5f, 120), "player shot");
+        Shoot(controls);
+        Shoot(controls);
+        Assert.True(Headless.RunUntil(() => MoneyManager.instance.getMoney() == UnitsSettings.getUnit(1).UnitReward, 300), "coin collected");
+        Assert.Equal((1, 1), (Persisted(PersistedKey.SANDBOX_KILLS), Persisted(PersistedKey.SANDBOX_CLONES)));
+
+        // The back key pauses: options open and the unit controls hide; resuming shows them again.
+        var options = (GameObject)Get(UiManager.getInstance(), "optionsPanel");
         Input.keysDown.Add(KeyCode.Escape);
         Frames(1);
         Input.keysDown.Clear();
-        var controls = ui.getUnitControl();
         Assert.True(options.activeSelf && !controls.gameObject.activeSelf);
-        ui.pausePressed();
+        UiManager.getInstance().pausePressed();
         Assert.False(options.activeSelf || !controls.gameObject.activeSelf);
-
-        for (int i = 7; i < 26; i++) Stars(i, 3);
-        Text starsText = Ui<Text>(), kills = Ui<Text>(), clones = Ui<Text>();
-        var detail = Make<mSandboxDetailController>(("lockedObject", new GameObject()), ("unlockedObject", new GameObject()), ("starsToUnlockText", starsText),
-            ("starsToUnlockProgress", new GameObject().transform), ("priceText", Ui<Text>()), ("enemiesKilledText", kills), ("clonesCreatedText", clones));
-        detail.show();
-        Assert.Equal("57/58", starsText.text);
-        Assert.False(mSandboxDetailController.isSandboxUnlocked());
-        Stars(6, 1);
-        detail.show();
-        Assert.True(mSandboxDetailController.isSandboxUnlocked());
-        Assert.Equal(("5", "3"), (kills.text, clones.text));
     }
 
     [Fact]
@@ -335,12 +405,13 @@ public class MissionTests : GameTest
         LoadScene(2);
         var shop = Make<ShopNavigator>(("topBar", Make<TopBarController>()));
         ShowroomController showroom = null;
-        // Scene 3: camera, HUD canvas, and the showroom with the round components it starts.
+        // Scene 3: camera, HUD canvas, the enemies' target list, and the showroom with the round components it starts.
         SceneManager.SceneBuilder = i =>
         {
             if (i != 3) return;
             Make<Camera>().gameObject.AddComponent<CameraController>();
             Make<RectTransform>().gameObject.AddComponent<ShowroomUiManager>();
+            Make<EnemyTargetsController>();
             var go = new GameObject("Showroom");
             go.SetActive(false);
             go.AddComponent<SingleplayerCloningManager>();

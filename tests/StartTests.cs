@@ -50,7 +50,7 @@ public class StartTests : GameTest
     }
 
     // What the prologue scene (build index 6) holds: camera, spawn machine (x 10), HUD, the inventor and the
-    // machine of the intro (its two clones counted as enemies), a killzone (x 5), the enemy (x 20), the shoot
+    // machine of the intro (its two clones counted as enemies), a killzone (x 5), the enemy (x 20), the enemies' target list, the shoot
     // warning trigger and the game controller with its mission controllers, tip cards and tap-to-continue prompt.
     static void PrologueScene()
     {
@@ -66,6 +66,7 @@ public class StartTests : GameTest
         inventor.transform.position = new Vector3(5, 0, 0);
         Make<PrologObjectsController>(("cinematicsObjects", new[] { inventor }), ("gameplayObjects", new[] { Enemy(20) }));
         Killzone(5);
+        Make<EnemyTargetsController>();
         // The tip cards and the prompt are prefabs the controller keeps across rounds.
         var tip = new[] { new GameObject("Tip").AddComponent<CardTipController>() };
         var tap = Make<TapToContinue>(("button", Make<Button>())).gameObject;

@@ -21,6 +21,15 @@ namespace UnityEngine
 
         public static void Post(Action action) { lock (posted) posted.Add(action); }
 
+        /// <summary>Builds a prefab that a scene references: it stays out of the scene, its copies come in.</summary>
+        public static T Prefab<T>(Func<T> build)
+        {
+            bool prev = buildingAsset;
+            buildingAsset = true;
+            try { return build(); }
+            finally { buildingAsset = prev; }
+        }
+
         public static bool RunUntil(Func<bool> condition, int maxFrames)
         {
             for (int i = 0; i < maxFrames && !condition(); i++) RunFrame();

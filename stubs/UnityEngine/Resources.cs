@@ -30,9 +30,7 @@ namespace UnityEngine
             string file = Path.Combine(Root, path + ".json");
             if (!File.Exists(file)) return null;
             var j = JObject.Parse(File.ReadAllText(file));
-            bool prev = Headless.buildingAsset;
-            Headless.buildingAsset = true;
-            try
+            return Headless.Prefab<Object>(() =>
             {
                 string fileName = path.Split('/').Last();
                 if ((j["$type"] ?? j["type"]) == null)
@@ -50,8 +48,7 @@ namespace UnityEngine
                 Populate(o, j, null);
                 if (!Cloner.IsEngine(o.GetType())) Cloner.ApplyDefaults(o, 0);
                 return o;
-            }
-            finally { Headless.buildingAsset = prev; }
+            });
         }
 
         public static Object[] LoadAll(string path)
@@ -143,6 +140,9 @@ namespace UnityEngine
         static object Ref(string s, Type t, GameObject root)
         {
             Object o;
+            // "#Path:Type" names the component of that type on the object at Path ("#" is the root).
+            int colon = s.IndexOf(':');
+            if (s.StartsWith("#") && colon > 0) (t, s) = (FindType(s.Substring(colon + 1)), s.Substring(0, colon));
             if (s.StartsWith("#")) o = s.Length == 1 ? root : root?.tr.Find(s.Substring(1))?.go;
             else o = Load(s);
             if (o == null || t.IsInstanceOfType(o)) return o;
