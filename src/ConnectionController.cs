@@ -221,7 +221,7 @@ public class ConnectionController : MonoBehaviour {
         if (connectionHandler != null)
         {
             connectionHandler.onDisconnect(localConnectionLost);
-            latencyCalculator.stop();
+            if (latencyCalculator != null) latencyCalculator.stop();
         }
 
         connectionClient.leaveRoom();

@@ -258,7 +258,7 @@ public class SkirmishTests : GameTest
         go.SetActive(false);
         var lobby = go.AddComponent<mLobbyNavigator>();
         Set(lobby, "trainingDialog", new GameObject("TrainingDialog"));
-        SceneManager.SceneBuilder = i => Arena();
+        SceneManager.SceneBuilder = i => { if (i == 37) Arena(); };
         lobby.showTrainingDialog();
         lobby.startAIBattle(false);
         var ai = cc.getCoplayer();
@@ -278,6 +278,12 @@ public class SkirmishTests : GameTest
         Assert.True(Headless.RunUntil(() => trainingResult.gameObject.activeInHierarchy, 80000), "result");
         Assert.Equal(9, MainGameController.instance.CurrentRound);
         Assert.Equal("you have succesfully defended your base.", ((Text)Get(trainingResult, "text")).text);
+        // the player leaves with the HUD's exit: back in the lobby, a ranked search starts again
+        mUiManager.mInstance.exitPressed();
+        Assert.True(Headless.RunUntil(() => SceneManager.GetActiveScene().buildIndex == 5, 600), "lobby");
+        var search = ConnectionController.MatchmakingResult.WAITING;
+        cc.findRankedQuickplaySkirmishMatch(r => search = r);
+        Assert.True(Headless.RunUntil(() => search == ConnectionController.MatchmakingResult.SUCCESS, 600), "ranked search");
     }
 
     /// <summary>As the player does once the pick starts: the first card, then clone. Both sides' units appear, the player's with its controls.</summary>
