@@ -329,16 +329,8 @@ public class MissionTests : GameTest
         coinImage.gameObject.AddComponent<CoinImageManager>();
         UnitSelection();
         Make<EnemyTargetsController>();
-        var go = new GameObject("Game");
-        go.SetActive(false);
-        go.AddComponent<SandboxGameController>();
-        go.AddComponent<SingleplayerCloningManager>();
-        go.AddComponent<GameTimeController>();
-        go.AddComponent<MoneyManager>();
-        var generator = go.AddComponent<SandboxGenerator>();
-        Set(generator, "firstStageChunkPrefabs", new[] { chunk });
-        Set(generator, "secondStageChunkPrefabs", new[] { chunk });
-        go.SetActive(true);
+        Make<SandboxGenerator>(new[] { typeof(SandboxGameController), typeof(SingleplayerCloningManager), typeof(GameTimeController), typeof(MoneyManager) },
+            ("firstStageChunkPrefabs", new[] { chunk }), ("secondStageChunkPrefabs", new[] { chunk }));
     }
 
     [Fact]
