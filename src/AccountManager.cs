@@ -185,9 +185,14 @@ public class AccountManager : Singleton<AccountManager> {
 
     private void linkWithDeviceId()
     {
+        bool generated = !hasDeviceId();
         generateDeviceId();
         Singleton<PlayfabManager>.Instance.linkDeviceId(loggedDeviceId.getValue(), (bool scs) =>
         {
+            if (!scs && generated)
+            {
+                loggedDeviceId.setValue(null);
+            }
         });
     }
 
