@@ -40,7 +40,7 @@ public class FacebookManager : Singleton<FacebookManager> {
 
     public string getUserToken()
     {
-        return FB.ClientToken;
+        return AccessToken.CurrentAccessToken != null ? AccessToken.CurrentAccessToken.TokenString : null;
     }
     
     public void tryLogin(Action<bool, string> loginResult)
@@ -124,6 +124,7 @@ public class FacebookManager : Singleton<FacebookManager> {
         else if (!String.IsNullOrEmpty(result.PostId))
         {
             Debug.Log(result.PostId);
+            shareSuccessCallback();
         }
         else
         {

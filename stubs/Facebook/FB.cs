@@ -18,6 +18,7 @@ namespace Facebook.Unity
 
     public class AccessToken
     {
+        public static AccessToken CurrentAccessToken { get; internal set; }
         public string TokenString { get; internal set; }
     }
 
@@ -59,10 +60,8 @@ namespace Facebook.Unity
     {
         public static bool IsInitialized { get; private set; }
         private static readonly string userId = "fb-" + Environment.MachineName;
-        private static string token;
 
-        public static bool IsLoggedIn { get { return token != null; } }
-        public static string ClientToken { get { return string.Empty; } }
+        public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         public static void Init()
         {
@@ -75,19 +74,19 @@ namespace Facebook.Unity
 
         public static void LogOut()
         {
-            token = null;
+            AccessToken.CurrentAccessToken = null;
         }
 
         public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
-            token = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(userId + ":" + string.Join(",", permissions))));
-            answer(callback, new FacebookResult { AccessToken = new AccessToken { TokenString = token } });
+            AccessToken.CurrentAccessToken = new AccessToken { TokenString = Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(userId + ":" + string.Join(",", permissions)))) };
+            answer(callback, new FacebookResult { AccessToken = AccessToken.CurrentAccessToken });
         }
 
         /// <summary>The user a token was issued to, while it is valid (as Facebook answers PlayFab).</summary>
         internal static string UserOfToken(string accessToken)
         {
-            return accessToken != null && accessToken == token ? userId : null;
+            return accessToken != null && accessToken == AccessToken.CurrentAccessToken?.TokenString ? userId : null;
         }
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
