@@ -34,6 +34,6 @@ public class Invitation {
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return roomId == null ? 0 : roomId.GetHashCode();
     }
 }
