@@ -10,6 +10,7 @@ public class NicknameSettingsController : MonoBehaviour
     [SerializeField] private Text nickname = null;
     private void Start()
     {
+        GetComponent<Button>().interactable = true;
         if (!Singleton<AccountManager>.Instance.isUserLoggedIn())
         {
             nickname.text = "Not logged in";
