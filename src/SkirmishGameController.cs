@@ -217,7 +217,7 @@ public class SkirmishGameController : MultiplayerGameController
 
                 if (isAttackerSurrendered && !stageEnded)
                 {
-                    attackerSurrendered();
+                    attackUnsuccessful();
                 }
 
                 if (playerDead && otherPlayerDead && !stageEnded)
