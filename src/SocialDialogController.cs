@@ -217,7 +217,9 @@ public class SocialDialogController : MonoBehaviour, IComparer<GameObject> {
     /// Sibling indices start at 1 to keep slot 0 for the template object in the same parent.
     /// </summary>
     void sortCards() {
-        renderedCards.Sort(this);
+        List<GameObject> sorted = new List<GameObject>(renderedCards);
+        sorted.Sort(this);
+        renderedCards = sorted;
         int i = 1;
         foreach (GameObject card in renderedCards) {
             card.transform.SetSiblingIndex(i);
@@ -227,10 +229,14 @@ public class SocialDialogController : MonoBehaviour, IComparer<GameObject> {
 
     /// <summary>
     /// Higher rating comes first; equal ratings keep their current list order. Cards with an
-    /// invitation report 9999, so they rise to the top. Never returns 0, so each card must have an
-    /// IHasRating component.
+    /// invitation report 9999, so they rise to the top. Returns 0 only for the same card; each card
+    /// must have an IHasRating component.
     /// </summary>
     public int Compare(GameObject x, GameObject y) {
+        if (ReferenceEquals(x, y)) {
+            return 0;
+        }
+
         if (x.GetComponent<IHasRating>().getRating() > y.GetComponent<IHasRating>().getRating()) {
             return -1;
         }
