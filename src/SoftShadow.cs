@@ -76,6 +76,7 @@ public class SoftShadow : Shadow {
 		// soft edge.
 		halfTransparentColor.a = (halfTransparentColor.a / 4);
 		
+		end = copyVerts.Count;
 		ApplyShadowZeroAlloc(copyVerts, halfTransparentColor, start, copyVerts.Count, effectDistance.x, effectDistance.y);
 
 		// Eight more copies are offset by blurSpread around the main shadow offset, giving nine
