@@ -107,7 +107,7 @@ public class StrikerShootingController : mNetworkBehaviour, ISetEnemy, Speciable
     /// </summary>
     GameObject[] findTargets(float range) {
         // Enemy units search the enemy layer, and friendly units search the friendly layer.
-        Collider2D[] colliders = Physics2D.OverlapCapsuleAll(transform.position,  new Vector2(aimRange, aimRange), CapsuleDirection2D.Horizontal, 0, isEnemy? enemyTargetLayer : friendlyTargetLayer);
+        Collider2D[] colliders = Physics2D.OverlapCapsuleAll(transform.position,  new Vector2(range, range), CapsuleDirection2D.Horizontal, 0, isEnemy? enemyTargetLayer : friendlyTargetLayer);
         GameObject[] targets = new GameObject[colliders.Length];
         for (int i = 0; i < colliders.Length; i++) {
             targets[i] = colliders[i].gameObject;
