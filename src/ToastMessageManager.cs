@@ -40,7 +40,9 @@ public class ToastMessageManager : MonoBehaviour {
 
     public void Hide() {
         if(finishCallback != null) {
-            finishCallback();
+            Action callback = finishCallback;
+            finishCallback = null;
+            callback();
         }
         gameObject.SetActive(false);
     }
