@@ -46,6 +46,7 @@ public class TutorialStage1 : TutorialStage
     {
         base.Deactivate();
 
+        GlobalCallbacksManager.Instance.onUnitDetailShown -= OnUnitDetailShown;
         GlobalCallbacksManager.Instance.onMainMenuOpened -= OnMainMenuOpened;
         GlobalCallbacksManager.Instance.onShopOpened -= OnShopOpened;
         GlobalCallbacksManager.Instance.onFirstMissionShown -= OnFirstMissionShown;
