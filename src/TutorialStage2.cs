@@ -37,6 +37,8 @@ public class TutorialStage2 : TutorialStage
         GlobalCallbacksManager.Instance.onUnitUpgraded -= OnUnitPurchased;
         GlobalCallbacksManager.Instance.onSecondMissionShown -= OnSecondMissionShown;
         GlobalCallbacksManager.Instance.onUnitSelectionShown -= OnUnitSelectionShown;
+        GlobalCallbacksManager.Instance.onMissionDetailOpened -= OnMissionDetailOpened;
+        GlobalCallbacksManager.Instance.onMissionResumeOpened -= OnMissionResumeOpened;
     }
 
     private void OnMissionSelectOpened()
@@ -51,6 +53,8 @@ public class TutorialStage2 : TutorialStage
         {
             // Added only on this path and removed on the first mission detail, so the detail arrow
             // appears once per visit.
+            GlobalCallbacksManager.Instance.onMissionDetailOpened -= OnMissionDetailOpened;
+            GlobalCallbacksManager.Instance.onMissionResumeOpened -= OnMissionResumeOpened;
             GlobalCallbacksManager.Instance.onMissionDetailOpened += OnMissionDetailOpened;
             GlobalCallbacksManager.Instance.onMissionResumeOpened += OnMissionResumeOpened;
             TutorialManager.Instance.StartForce(missionButton.GetComponent<TutorialElement>(), MissionsSelectNavigator.instance.ComponentsToBlock, 1f);
