@@ -79,6 +79,8 @@ public class TutorialStage5 : TutorialStage
 		else
 		{
 			TutorialManager.Instance.StartForce(c.GetComponent<TutorialElement>(), null, 1f);
+			Singleton<GlobalCallbacksManager>.Instance.onBaseCapsuleDetailHidden -= new Action(this.OnBaseCapsuleDetailHidden);
+			Singleton<GlobalCallbacksManager>.Instance.onBaseCapsuleDetailHidden += new Action(this.OnBaseCapsuleDetailHidden);
 		}
 	}
 
