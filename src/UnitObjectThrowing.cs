@@ -102,7 +102,7 @@ public class UnitObjectThrowing : mNetworkBehaviour, Speciable, IUnitLevelScalab
         objectCount--;
         // Hides the held object at index objectCount after the decrement; with 3 objects, the
         // first throw hides index 2.
-        if(throwObjects.Length > objectCount && throwObjects[objectCount] != null)
+        if(objectCount >= 0 && throwObjects.Length > objectCount && throwObjects[objectCount] != null)
         {
             throwObjects[objectCount].SetActive(false);
         }
