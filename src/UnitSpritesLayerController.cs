@@ -9,7 +9,7 @@ public class UnitSpritesLayerController : MonoBehaviour {
 	/// Static, so every unit shares one counter. Each new unit's orders are offset past those of
 	/// the units before it.
 	/// </summary>
-	static int index = int.MinValue;
+	static int index = short.MinValue;
 
     [SerializeField]
     private bool playerUnit;
