@@ -13,6 +13,8 @@ public class UnscaledTimeParticleSystem : MonoBehaviour {
 		// on normal time.
 		if(Time.timeScale < 0.01f) {
             particleSys.Simulate(Time.unscaledDeltaTime, true, false);
+        } else if(particleSys.isPaused) {
+            particleSys.Play();
         }
 	}
 }

@@ -98,8 +98,11 @@ namespace UnityEngine
 
         public EmissionModule emission { get { return new EmissionModule { system = this }; } }
 
-        public void Simulate(float t, bool withChildren, bool restart) { }
-        public void Play() { }
+        public bool isPaused { get; private set; }
+
+        // As the engine's: simulating a span leaves the system paused until it plays again.
+        public void Simulate(float t, bool withChildren, bool restart) { isPaused = true; }
+        public void Play() { isPaused = false; }
 
         public struct EmissionModule
         {
