@@ -9,6 +9,7 @@ public class mInvitationButtonController : MonoBehaviour {
     [SerializeField]private Image image;
 
     private bool pulsing;
+    private bool checkScheduled;
 
     /// <summary>
     /// Subscribes on enable and unsubscribes on disable, so a re-enabled button is never subscribed
@@ -42,9 +43,18 @@ public class mInvitationButtonController : MonoBehaviour {
             setPulsing(false);
         }
 
-        // Re-arms itself every second and has no stop condition of its own, so the checks keep
-        // running after the button is disabled.
-        Invoker.InvokeDelayed(checkState, 1f);
+        // Re-arms itself every second while the button is enabled; only one check is pending at a time.
+        if (!checkScheduled)
+        {
+            checkScheduled = true;
+            Invoker.InvokeDelayed(checkLoop, 1f);
+        }
+    }
+
+    private void checkLoop(){
+        checkScheduled = false;
+        if (this == null || !isActiveAndEnabled) return;
+        checkState();
     }
 
     private void OnDisable() {

@@ -32,6 +32,8 @@ namespace UnityEngine
             set { if (enabledField == value) return; enabledField = value; if (go != null) UpdateState(go.activeInHierarchy); }
         }
 
+        public bool isActiveAndEnabled => enabledField && go != null && go.activeInHierarchy;
+
         internal override void UpdateState(bool active)
         {
             if (destroyed) return;
