@@ -95,9 +95,12 @@ public class mInvitationsManager : Singleton<mInvitationsManager> {
             {
                 Singleton<AccountManager>.Instance.actualiseFriends();
             }
-            // Raised for any change, including removals. The event must have at least one
-            // subscriber here, or the call throws.
-            onNewInvitation();
+            // Raised for any change, including removals, when anything subscribes.
+            Action handler = onNewInvitation;
+            if (handler != null)
+            {
+                handler();
+            }
 
         }
     }
