@@ -27,6 +27,8 @@ public abstract class mNetworkBehaviour : MonoBehaviour
     else
     {
       networkIdentity = (ushort)(networkBehaviours.Count + 128);
+      while (networkBehaviours.ContainsKey(networkIdentity))
+        networkIdentity++;
       networkBehaviours.Add(networkIdentity, this);
     }
   }
