@@ -37,8 +37,12 @@ public class mNicknamePanelController : MonoBehaviour {
 
 	private void nicknameSettingResult(NicknameSettingResult result)
 	{
-		// NO_CONNECTION has no case, so on that result the panel stays in its loading state.
+		// NO_CONNECTION re-enables the input so the user can retry.
 		switch (result) {
+		case NicknameSettingResult.NO_CONNECTION:
+			Singleton<mSfxManager>.Instance.playClip (mSfxClip.ERROR, 1f);
+			setEnabled (true);
+			break;
 		case NicknameSettingResult.TAKEN:
 			Singleton<mSfxManager>.Instance.playClip (mSfxClip.ERROR, 1f);
 			ToastMessageManager.showMessage ("Nickname is already in use by another player");

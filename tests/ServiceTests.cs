@@ -43,8 +43,6 @@ public class ServiceTests : GameTest
     [Fact]
     public void NicknamePanelSetsNameAndRefusesTakenOnes()
     {
-        StartGame();
-        PlayFabTitle.Create("other-device").DisplayName = "Taken";
         var input = new GameObject("input").AddComponent<InputField>();
         var button = new GameObject("button").AddComponent<Button>();
         var panel = Make<mNicknamePanelController>(("nicknameInput", input), ("loadingPanel", new GameObject("loading")), ("setButton", button));
@@ -52,6 +50,15 @@ public class ServiceTests : GameTest
         int set = 0;
         panel.initialise(() => set++);
 
+        // before the login the server can't be reached: the panel lets the player try again
+        input.text = "Commander";
+        panel.setNickname();
+        Seconds(1);
+        Assert.True(button.interactable);
+        Assert.True(input.gameObject.activeSelf);
+
+        StartGame();
+        PlayFabTitle.Create("other-device").DisplayName = "Taken";
         input.text = "X";
         panel.setNickname();
         Assert.True(button.interactable);
