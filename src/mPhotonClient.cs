@@ -554,7 +554,7 @@ public class mPhotonClient : Photon.PunBehaviour
     private IEnumerator roomSetupRoutine(System.Action<ConnectionController.MatchmakingResult> callback)
     {
         // Ends with NO_CONNECTION if the room is left while still waiting for the opponent.
-        while (PhotonNetwork.room.PlayerCount < 2 && inRoom)
+        while (inRoom && PhotonNetwork.room.PlayerCount < 2)
         {
             yield return null;
         }
