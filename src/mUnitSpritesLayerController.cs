@@ -8,10 +8,10 @@ using UnityEngine;
 public class mUnitSpritesLayerController : MonoBehaviour {
 
 	/// <summary>
-	/// Starts at int.MinValue so the whole range of sorting orders below zero is used before the
-	/// counter reaches positive values.
+	/// Starts at short.MinValue, the lowest sorting order, so the whole range of sorting orders
+	/// below zero is used before the counter reaches positive values.
 	/// </summary>
-	static int index = int.MinValue;
+	static int index = short.MinValue;
 
 	[SerializeField]
 	private bool playerUnit;
