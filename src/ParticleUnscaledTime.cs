@@ -23,9 +23,13 @@ public class ParticleUnscaledTime : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
     {
-        // Only steps by hand while time is effectively stopped; otherwise the particle system
-        // advances on its own.
-        if (Time.timeScale > 0.001f) return;
+        // Only steps by hand while time is effectively stopped; otherwise the particle system,
+        // paused by the manual steps, plays on its own again.
+        if (Time.timeScale > 0.001f)
+        {
+            if (particle.isPaused) particle.Play();
+            return;
+        }
 
         float deltaTime = Time.realtimeSinceStartup - (float)lastTime;
         // Advances the system and its children by the real time elapsed, without restarting it.
