@@ -1,4 +1,4 @@
-// J29 quests: slots, timing, tracking and progress storage (the reward path: ViewTests).
+// Quests: slots, timing, tracking and progress storage (the reward path: ViewTests).
 using System;
 using System.Collections.Generic;
 using System.Linq;

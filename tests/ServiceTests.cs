@@ -1,4 +1,4 @@
-// J30 settings, J32 cloud save, J33 server rewards, J35 statistics, J36 analytics and remote config.
+// Settings, cloud save, server rewards, statistics, analytics and remote config.
 using System.Collections.Generic;
 using System.Linq;
 using Firebase.Analytics;

@@ -1,4 +1,4 @@
-// J26 friends and invitations, J27 referral programme (J28 account linking: ViewTests).
+// Friends and invitations, the referral programme (account linking: ViewTests).
 using System;
 using System.Linq;
 using Firebase.DynamicLinks;
