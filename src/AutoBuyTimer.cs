@@ -86,7 +86,7 @@ public class AutoBuyTimer : MonoBehaviour
     {
         // Example: 75 seconds gives 1 minute and 15 seconds, shown as 1:15; 5 seconds is padded to
         // 0:05.
-        int minutes = (int)(seconds / 60);
+        int minutes = seconds / 60;
 
         seconds = seconds % 60;
 

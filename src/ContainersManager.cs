@@ -40,7 +40,7 @@ public class ContainersManager : Singleton<ContainersManager> {
         }
 
         CurrentContainerType = type;
-        GameObject windowObj = (GameObject)GameObject.Instantiate(Resources.Load<GameObject>("prefabs/ui/ContainerOpened"));
+        GameObject windowObj = GameObject.Instantiate(Resources.Load<GameObject>("prefabs/ui/ContainerOpened"));
         Canvas canvas = windowObj.GetComponent<Canvas>();
         canvas.worldCamera = sceneCamera;
         

@@ -27,7 +27,7 @@ public class CurrencyDropAnimator : MonoBehaviour {
 
         float currentTime = 0f;
 
-        RectTransform rectTrans = this.GetComponent<RectTransform>() as RectTransform;
+        RectTransform rectTrans = this.GetComponent<RectTransform>();
         rectTrans.position = start.position;
 
         float startY = rectTrans.position.y;

@@ -315,7 +315,7 @@ public abstract class MultiplayerGameController : MainGameController
         Debug.Log("local player died");
         playerDead = true;
         // The recording is sent only when another round follows.
-        sendNetworkBehaviourMessage(getBehaviourMessageBuilder((byte)(int)NetworkMessageType.PlayerDied), true, false);
+        sendNetworkBehaviourMessage(getBehaviourMessageBuilder((byte)NetworkMessageType.PlayerDied), true, false);
 
         if (!IsLastRound())
         {

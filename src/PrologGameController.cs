@@ -119,9 +119,9 @@ public class PrologGameController : MainGameController, Jumpable
     public void OnUnitUISpawned(GameObject right, GameObject shoot, GameObject jump)
     {
         Debug.Log("UnitUISpawned");
-        rightUIButton = right.GetComponent<UiUnitControlButtonManager>() as UiUnitControlButtonManager;
-        shootUIButton = shoot.GetComponent<UiUnitControlButtonManager>() as UiUnitControlButtonManager;
-        jumpUIButton = jump.GetComponent<UiUnitControlButtonManager>() as UiUnitControlButtonManager;
+        rightUIButton = right.GetComponent<UiUnitControlButtonManager>();
+        shootUIButton = shoot.GetComponent<UiUnitControlButtonManager>();
+        jumpUIButton = jump.GetComponent<UiUnitControlButtonManager>();
         // Unsubscribes after the first call so later unit UIs do not replace the cached buttons.
         Singleton<GlobalCallbacksManager>.Instance.onUnitUISpawned -= OnUnitUISpawned; //We don't want to receive this anymore
     }

@@ -74,7 +74,7 @@ public class QuestsManager : Singleton<QuestsManager> {
     {
         // Negative once the wait has passed; the wait start is stored as UTC file time in a
         // string.
-        return QUEST_INTERVAL - (Singleton<TimeManager>.Instance.GetSecureDate() - DateTime.FromFileTimeUtc(Convert.ToInt64((string)questWaitStarted.getValue())));
+        return QUEST_INTERVAL - (Singleton<TimeManager>.Instance.GetSecureDate() - DateTime.FromFileTimeUtc(Convert.ToInt64(questWaitStarted.getValue())));
     }
 	
 	internal void changeQuest(int index)
@@ -110,7 +110,7 @@ public class QuestsManager : Singleton<QuestsManager> {
         if (questLastReplace.getValue() == null)
             return true;
         // The limit is a rolling 20 hours since the last replacement, not a calendar day.
-        if ((Singleton<TimeManager>.Instance.GetSecureDate() - DateTime.FromFileTimeUtc(Convert.ToInt64((string)questLastReplace.getValue()))).TotalHours > 20)
+        if ((Singleton<TimeManager>.Instance.GetSecureDate() - DateTime.FromFileTimeUtc(Convert.ToInt64(questLastReplace.getValue()))).TotalHours > 20)
             return true;
         return false;
     }
@@ -133,7 +133,7 @@ public class QuestsManager : Singleton<QuestsManager> {
                     if (i == 2)
                         questWaitStarted.setValue("" + Singleton<TimeManager>.Instance.GetSecureDate().ToFileTimeUtc());
                     else
-                        questWaitStarted.setValue("" + (DateTime.FromFileTimeUtc(Convert.ToInt64((string)questWaitStarted.getValue())) + QUEST_INTERVAL).ToFileTimeUtc());
+                        questWaitStarted.setValue("" + (DateTime.FromFileTimeUtc(Convert.ToInt64(questWaitStarted.getValue())) + QUEST_INTERVAL).ToFileTimeUtc());
                 }
                 break;
             }

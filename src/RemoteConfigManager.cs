@@ -103,21 +103,21 @@ public class RemoteConfigManager : Singleton<RemoteConfigManager> {
 
     public bool getShowVideo() {
         if(ready) {
-            return (bool)FirebaseRemoteConfig.GetValue(SHOW_VIDEO.getKey()).BooleanValue;
+            return FirebaseRemoteConfig.GetValue(SHOW_VIDEO.getKey()).BooleanValue;
         }
         return (bool)SHOW_VIDEO.getDefaultValue();
     }
 
     public bool getShowVideoCapsuleUnlock() {
         if (ready) {
-            return (bool)FirebaseRemoteConfig.GetValue(SHOW_VIDEO_CAPSULE_UNLOCK.getKey()).BooleanValue;
+            return FirebaseRemoteConfig.GetValue(SHOW_VIDEO_CAPSULE_UNLOCK.getKey()).BooleanValue;
         }
         return (bool)SHOW_VIDEO_CAPSULE_UNLOCK.getDefaultValue();
     }
 
     public bool getShowSurvey() {
         if (ready) {
-            return (bool)FirebaseRemoteConfig.GetValue(SHOW_SURVEY.getKey()).BooleanValue;
+            return FirebaseRemoteConfig.GetValue(SHOW_SURVEY.getKey()).BooleanValue;
         }
         return (bool)SHOW_SURVEY.getDefaultValue();
     }

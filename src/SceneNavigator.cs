@@ -56,13 +56,13 @@ public abstract class SceneNavigator : MonoBehaviour
 	}
 
 	public void showQuests(){
-		GameObject go = Instantiate (Resources.Load<GameObject> ("prefabs/ui/Quests")) as GameObject;
+		GameObject go = Instantiate (Resources.Load<GameObject> ("prefabs/ui/Quests"));
 		go.GetComponent<Canvas> ().worldCamera = GetComponent<Camera> ();
 
 	}
 		
 	public void openSettings(){
-		GameObject go = Instantiate (Resources.Load<GameObject> ("prefabs/ui/Settings")) as GameObject;		
+		GameObject go = Instantiate (Resources.Load<GameObject> ("prefabs/ui/Settings"));		
 		go.GetComponent<Canvas> ().worldCamera = GetComponent<Camera> ();
 	}
 
@@ -70,7 +70,7 @@ public abstract class SceneNavigator : MonoBehaviour
 		// Social opens only for a logged-in user with a nickname; a logged-in user without a
 		// nickname gets no response.
 		if (Singleton<AccountManager> .Instance.isUserLoggedIn () && Singleton<PlayfabManager> .Instance.hasNickname()) {
-			GameObject go = Instantiate (Resources.Load<GameObject> ("prefabs/ui/Social")) as GameObject;		
+			GameObject go = Instantiate (Resources.Load<GameObject> ("prefabs/ui/Social"));		
 			go.GetComponent<Canvas> ().worldCamera = GetComponent<Camera> ();
 		} else if(!Singleton<AccountManager> .Instance.isUserLoggedIn ()){
 			Singleton<AccountManager> .Instance.tryAccountLogin(openSocialWhenNotConnectedResult);

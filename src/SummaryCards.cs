@@ -35,7 +35,7 @@ public class SummaryCards : MonoBehaviour {
 
         if (loot.Count > 5)
         {
-            upperLayoutCount = Mathf.CeilToInt(((float)(loot.Count)) / 2f);
+            upperLayoutCount = Mathf.CeilToInt(loot.Count / 2f);
             loweLayoutCount = loot.Count-upperLayoutCount;
         }
         else{
@@ -65,7 +65,7 @@ public class SummaryCards : MonoBehaviour {
                 parentTr = layoutLowerRow.transform;
             }
 
-            GameObject loadedC = Instantiate<GameObject>(this.cardPrefab, parentTr, false) as GameObject;
+            GameObject loadedC = Instantiate<GameObject>(this.cardPrefab, parentTr, false);
             loadedC.GetComponent<SummaryCardEntry>().Set(loot[i], loot.Count - i - 1);
 
         }

@@ -21,7 +21,7 @@ public class UnitDetailStatCardController : MonoBehaviour
 	/// </summary>
 	public UnitDetailStatCardController initialise(UnitStat stat)
 	{
-		GameObject card = (GameObject)GameObject.Instantiate(gameObject, transform.parent);
+		GameObject card = GameObject.Instantiate(gameObject, transform.parent);
 		UnitDetailStatCardController ctrlCard = card.GetComponent<UnitDetailStatCardController>();
 		ctrlCard.stat = stat;
 		ctrlCard.statIcon.sprite = stat.StatIcon;

@@ -46,7 +46,7 @@ public class UnitSelectionController : MonoBehaviour
             }
             // Cards are cloned from a template next to it under the same parent. The template
             // itself is then hidden.
-            GameObject tmp = (GameObject)Instantiate(unitCard, unitCard.transform.parent);
+            GameObject tmp = Instantiate(unitCard, unitCard.transform.parent);
             tmp.GetComponent<UnitCardController>().setup(unit.unit, unitSelected);
         }
         unitCard.SetActive(false);

@@ -10,7 +10,7 @@ public class mCoinsEarnedDialogController : MonoBehaviour {
     public static void show(int coins, string message = null) {
         // Loads the dialog from Resources and parents it under the object named "Canvas".
         // Parenting with worldPositionStays false keeps its layout values.
-        mCoinsEarnedDialogController loaded = (Instantiate(Resources.Load<GameObject>("prefabs/ui/mCoinsEarnedDialog")) as GameObject).GetComponent<mCoinsEarnedDialogController>();
+        mCoinsEarnedDialogController loaded = Instantiate(Resources.Load<GameObject>("prefabs/ui/mCoinsEarnedDialog")).GetComponent<mCoinsEarnedDialogController>();
         loaded.gameObject.transform.SetParent(GameObject.Find("Canvas").transform,false);
         loaded.amount.text = string.Empty + coins;
 

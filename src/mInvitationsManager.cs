@@ -63,7 +63,7 @@ public class mInvitationsManager : Singleton<mInvitationsManager> {
         bool change = false;
 
         // delete missing
-        var dontContainsArr = new List<Invitation>() as List<Invitation>;
+        var dontContainsArr = new List<Invitation>();
         foreach (Invitation oldInv in this.currentInvitations)
         {
             if (!invites.Contains(oldInv))
