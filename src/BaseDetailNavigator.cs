@@ -156,8 +156,6 @@ public class BaseDetailNavigator : mLobbyNavigator {
 
     void showBasepointLimit()
     {
-        BaseProgressManager baseProgress = Singleton<UserProgressManager>.Instance.getBaseProgress();
-
         // Shown as deployed/capacity, for example "320/500".
         basePointsLimit.text = getBasePointsDeployed() + "/" + Singleton<UserProgressManager>.Instance.getBaseProgress().getCurrentBaseLayout().getCapacity();
     }

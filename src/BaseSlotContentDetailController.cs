@@ -65,8 +65,6 @@ public class BaseSlotContentDetailController : MonoBehaviour
     /// <param name="content"></param>
     private void setBasePoints(IUnit content)
     {
-        BaseProgressManager progress = Singleton<UserProgressManager>.Instance.getBaseProgress();
-
         basepoints.text = "" + content.getIUnitBaseCapacity();
 
         this.locked = Singleton<UserProgressManager>.Instance.getBaseProgress().getCurrentBaseLayout().getCapacity() - BaseDetailNavigator.instance.getBasePointsDeployed()

@@ -168,8 +168,6 @@ public class BaseSlotContentSelectionController : MonoBehaviour
     /// <returns></returns>
     private bool canAccomodateUnit(IUnit unit)
     {
-        BaseProgressManager progress = Singleton<UserProgressManager>.Instance.getBaseProgress();
-
         return Singleton<UserProgressManager>.Instance.getBaseProgress().getCurrentBaseLayout().getCapacity() - BaseDetailNavigator.instance.getBasePointsDeployed()
             >= unit.getIUnitBaseCapacity();
     }

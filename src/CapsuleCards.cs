@@ -79,8 +79,6 @@ public class CapsuleCards : MonoBehaviour
         // parents.
         var transforms = new List<Transform>(slotTransform.GetComponentsInChildren<Transform>());
 
-        var color = Singleton<ContainersManager>.Instance.CurrentContainerType.ParticleColor;
-
         int i = 0;
 
         for (int t = 0; t < loot.Count; t++)

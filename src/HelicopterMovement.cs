@@ -86,7 +86,6 @@ public class HelicopterMovement : mNetworkBehaviour, ISetEnemy, IUnitLevelScalab
     }
 
     private IEnumerator showroomMovementRoutine() {
-        float startPos = transform.position.x;
         bool flyingRight = shouldFlyRight();
         // Starts facing right whatever flyingRight says; the loop then flies according to
         // flyingRight and turns at the showroom bounds.

@@ -129,8 +129,6 @@ public class MultiplayerCloningManager : mNetworkBehaviour, MissionController {
 
 
 	protected void spawnClone(UnitMovementsRecord recording) {
-		int unitId = recording.getUnitId();
-
 		// A recording from the other side is spawned mirrored.
 		bool reversed = recording.Host == ConnectionController.getInstance().isHost() ? false : true;
 		GameObject cloneObject = UnitsSettings.getUnit(recording.getUnitId()).MultiplayerSpawnClone(recording.getSpawnPosition(), reversed);

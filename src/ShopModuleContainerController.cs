@@ -35,7 +35,6 @@ public static class RendererExtensions {
     /// edge is inside it, or the rect covers it fully.
     /// </summary>
     public static bool IsVisibleFrom(this RectTransform rectTransform, Camera camera) {
-        Rect screenBounds = new Rect(0f, 0f, Screen.width, Screen.height);
         Vector3[] v = new Vector3[4];
         rectTransform.GetWorldCorners(v);
         float a = v[1].y;

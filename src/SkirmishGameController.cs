@@ -188,7 +188,7 @@ public class SkirmishGameController : MultiplayerGameController
 
         GameObject layout = UnityEngine.Object.Instantiate(baseToUse.getLayout().getLayoutPrefab());
         layout.GetComponent<BaseController>().Initialise(IsAttacker);
-        GameObject skinGameObje = UnityEngine.Object.Instantiate(baseToUse.getSkin().getSkinPrefab());
+        UnityEngine.Object.Instantiate(baseToUse.getSkin().getSkinPrefab());
     }
 
     protected override void connectionLost(bool local)

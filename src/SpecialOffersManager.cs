@@ -141,8 +141,6 @@ public class SpecialOffersManager : Singleton<SpecialOffersManager>
 
     private void checkForSingleplayerOffer(int missionCompletedId)
     {
-        int rating = Singleton<SkirmishRatingManager>.Instance.getRating();
-
         // Completing mission 36 grants tier 2, unless tier 2 or 3 was already granted.
         if (bestOfferSeen.getValue() < 2 && missionCompletedId == 36)
         {

@@ -144,7 +144,7 @@ public class TutorialStage3 : TutorialStage {
 		yield return new WaitForSeconds(0.5f);
 		ToastMessageManager.showMessage("Now, deploy a unit to protect your base.", null, 2f);
 		yield return new WaitForSeconds(3f);
-		GameObject slot = this.HighlightSlot(2);
+		this.HighlightSlot(2);
 		yield return new WaitForSeconds(2f);
 		yield break;
 	}

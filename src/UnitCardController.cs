@@ -24,7 +24,6 @@ public class UnitCardController : MonoBehaviour
     {
         this.selectedAction = selectedAction;
         
-        RectTransform tr = GetComponent<RectTransform>();
         price.text = string.Empty + unit.getIUnitBluePrice();
         this.unitName.text = unit.UnitName;
         this.img.sprite = unit.Card;
