@@ -213,13 +213,13 @@ public class AnalyticsManager : Singleton<AnalyticsManager>
     /// </summary>
     private void missionCompleted(int previousStars, int stars, int missionId, int clones)
     {
-        if (previousStars == 0 && missionId == 6 && firebaseReady)
+        if (previousStars == 0 && missionId == (int)LevelsProgressManager.MissionIndex.Prolog && firebaseReady)
             FirebaseAnalytics.LogEvent("prologCompleted");
 
-        else if (previousStars == 0 && missionId == 8 && firebaseReady)
+        else if (previousStars == 0 && missionId == (int)LevelsProgressManager.MissionIndex.Bladefury && firebaseReady)
             FirebaseAnalytics.LogEvent("bladefuryCompleted");
 
-        else if (previousStars == 0 && missionId == 36 && firebaseReady)
+        else if (previousStars == 0 && missionId == (int)LevelsProgressManager.MissionIndex.Dalvorix && firebaseReady)
             FirebaseAnalytics.LogEvent("singleplayerCompleted");
 
         else if (previousStars == 0 && firebaseReady)

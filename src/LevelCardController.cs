@@ -95,8 +95,8 @@ public class LevelCardController : MonoBehaviour
 
         }
 
-        // Until any star has been earned, only the card with build index 6 stays clickable.
-        if(achivedStarsCount == 0 && level.level.buildIndex != 6){
+        // Until any star has been earned, only the prologue's card stays clickable.
+        if(achivedStarsCount == 0 && level.level.buildIndex != (int)LevelsProgressManager.MissionIndex.Prolog){
             GetComponent<Button>().interactable = false;
         }
 

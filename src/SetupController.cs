@@ -72,8 +72,7 @@ public class SetupController : MonoBehaviour
                 // replaces the current scene.
                 GameObject.DontDestroyOnLoad(gameObject);
 
-                // Build index 6 is the same value as MissionIndex.Prolog.
-                AsyncOperation asyncLoad = SceneManager.LoadSceneAsync(6, LoadSceneMode.Single);
+                AsyncOperation asyncLoad = SceneManager.LoadSceneAsync((int)LevelsProgressManager.MissionIndex.Prolog, LoadSceneMode.Single);
                 while (!asyncLoad.isDone) {
                     yield return null;
                 }

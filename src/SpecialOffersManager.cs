@@ -142,7 +142,7 @@ public class SpecialOffersManager : Singleton<SpecialOffersManager>
     private void checkForSingleplayerOffer(int missionCompletedId)
     {
         // Completing mission 36 grants tier 2, unless tier 2 or 3 was already granted.
-        if (bestOfferSeen.getValue() < 2 && missionCompletedId == 36)
+        if (bestOfferSeen.getValue() < 2 && missionCompletedId == (int)LevelsProgressManager.MissionIndex.Dalvorix)
         {
             seenDate.setValue(null);
             bestOfferSeen.setValue(2);

@@ -92,7 +92,7 @@ public class mLobbyNavigator : SceneNavigator
 		ConnectionController.getInstance().setHost(attack);
 		// Solo mode keeps the practice battle off the network.
 		mNetworkBehaviour.SOLO_MODE = true;
-		Singleton<SceneTransitionManager>.Instance.goToScene(37,null);
+		Singleton<SceneTransitionManager>.Instance.goToScene((int)LevelsProgressManager.MissionIndex.Skirmish,null);
 	}
 
 	private mPlayer createTrainingPlayer(){
