@@ -48,11 +48,11 @@ public class mSynchronizedValue<T>
         {
             syncValue();
         }
-        resetSyncInterval();
         if (!synchronizing)
         {
             startSyncing();
         }
+        resetSyncInterval();
     }
 
     /// <summary>
